@@ -1,0 +1,34 @@
+namespace EscapeSystem {
+
+    using UnityEngine;
+
+    public class FPSCheck : MonoBehaviour {
+    
+        [SerializeField] private UILabel label;
+        private int farencount;
+        private float prevtime;
+
+        private void Start() {
+            farencount = 0 ;
+            prevtime = 0;
+        }
+
+        private void Update() {
+            //This method is called before any object is rendered on the screen every frame
+            farencount ++;
+            float timespan = Time.realtimeSinceStartup - prevtime;
+            if(timespan>=0.5F)
+            {            
+                label.text = GetFPS(timespan).ToString(".00");
+                farencount = 0;
+                prevtime=Time.realtimeSinceStartup;
+            }
+        }
+
+        public float GetFPS(float time) {
+            float result = farencount / time;
+            return result;
+        }
+    }
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PrisonCameraFade : CameraFade {
+
+	[SerializeField] private Animation chains;
+}

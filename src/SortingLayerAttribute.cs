@@ -1,0 +1,6 @@
+/*
+ * Marker PropertyAttribute with no members, placed on SortingLayer.layerName.
+ */
+using UnityEngine;
+ 
+internal class SortingLayerAttribute : PropertyAttribute { }

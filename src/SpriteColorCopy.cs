@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class SpriteColorCopy : MonoBehaviour
+{
+    [SerializeField]
+    private SpriteRenderer self;
+    [SerializeField]
+    private SpriteRenderer copy;
+
+    private void Update()
+    {
+        if (self != null)
+        {
+            self.color = copy.color;
+        }
+    }
+}

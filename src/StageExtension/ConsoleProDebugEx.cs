@@ -1,0 +1,16 @@
+using UnityEngine;
+using System.Linq.Expressions;
+
+/// <summary>
+/// 获取 变量名
+/// </summary>
+namespace StageExtension
+{
+    public static class ConsoleProDebugEx
+    {
+
+        public static void Watch(object invalue) {
+            ConsoleProDebug.Watch(PropertyGet.GetPropertyName(()=>(invalue)),invalue.ToString());
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UI.TextWindowExtention.Option;
+
+namespace UI
+{
+  public class UITextWindowLabel : UITextWindowOption
+  {
+  }
+}
