@@ -22,7 +22,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
 
     public bool IsCleared { get; protected set; }
     protected IEnumerator escapedoor_event;
-    protected ObjReference.EscapeDoor GetEscapeDoor { get; private set; }
+    protected EscapeSystem.ObjReference.EscapeDoor GetEscapeDoor { get; private set; }
     public UITextWindow GetTextWindow { get; private set; }
     protected string st_leveltag;
     protected bool clearanima;

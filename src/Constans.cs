@@ -4,7 +4,6 @@
  * them.
  */
 using UnityEngine;
-using As.UI;
 
 public static class Constans {
     public const string バンドル名 = "com.example.sakurafestival";

@@ -6,7 +6,6 @@
  * position that PositionInit restores. Listener events are raised only when objecttype is PARENT.
  */
 using UnityEngine;
-using UnityEngine.EventSystems;
 using System;
 public class DragMoveObject : MonoBehaviour {
     [SerializeField] private ObjectType objecttype;

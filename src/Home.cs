@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using UnityEngine.SceneManagement;

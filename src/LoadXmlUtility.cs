@@ -165,14 +165,14 @@ public class LoadXmlUtility
                 continue;
             }
 
-            string hierarchy = data.DataType == DataType.settings ? "settings/" : "settings/game/";
+            string hierarchy = data.DataType == DATA_TYPE.APPLI ? "settings/" : "settings/game/";
             var path = PublicMethod.StringBuild(hierarchy, data.Key);
 
             var result = string.Empty;
 
             try
             {
-                result = MyExtention.StringParse(doc, path);
+                result = XMLExtension.StringParse(doc, path);
             }
             catch(XmlException exception)
             {

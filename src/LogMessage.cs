@@ -8,7 +8,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ZalvoRa_Tool;
 using UnityEngine.UI;
 using System.Text;
 

@@ -3,7 +3,6 @@ using TMPro;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Xft;
 
 public class UIInputUGUI : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Events;
-using Xft;
 
 public class UILabelTypewriter : MonoBehaviour
 {

@@ -7,7 +7,6 @@
 using System;
 using AdDataExtension;
 using AdExtension;
-using As.UI;
 using GameExtention;
 using UnityEngine;
 

@@ -15,6 +15,8 @@ namespace EscapeSystem
 	///
 	public interface IObjEvent
     {
+		// typeの値 (通常 Left)
+		static class Type { public const int Left = 0; }
 
 		int type { get; set; }
 

@@ -124,7 +124,7 @@ namespace StageExtension
         public virtual void Continue() { }
     }
 
-    public class BaseQuestion : MonoBehaviour
+    public class BaseQuestion : MonoBehaviour, IStageObject
     {
         protected BaseGameManager manager;
         protected BgObjManager GetBgObj;

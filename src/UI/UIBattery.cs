@@ -1,5 +1,4 @@
 using UnityEngine;
-using Xft;
 using GameExtention;
 
 namespace UI

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;
-using Xft;
 
 namespace UI
 {

@@ -1,7 +1,6 @@
 using System;
 using UI;
 using UnityEngine;
-using Xft;
 
 namespace UI
 {

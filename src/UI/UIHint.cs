@@ -1,17 +1,11 @@
 using AdExtension;
-using BestHTTP;
 using EscapeSystem;
-using JsonFx.Json;
-using SpreadSheets;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TileSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
-using Xft;
 
 namespace UI
 {
@@ -382,7 +376,7 @@ namespace UI
             IsIAPDialogCloseBtn = false;
             IsIAPDialog = true;
             if (AdManager.Instance != null)
-                AdManager.Instance.RectanHide();
+                AdManager.Instance.RectangleHide();
             iapsystem.Purchase("remove_ads");
 
         }
@@ -441,7 +435,7 @@ namespace UI
             if (!IsActive)
                 BaseGameManager.Instance.GetMenu.IsColl = false;
             if (AdManager.Instance != null && !IAPExtention.GetRemoveAdsFlug())
-                AdManager.Instance.RectanShow(IsActive ? "上段レクタングル" : "レクタングル");
+                AdManager.Instance.RectangleShow(IsActive ? "上段レクタングル" : "レクタングル");
         }
         /// <summary>
         /// 購入処理retry
@@ -460,7 +454,7 @@ namespace UI
         public void OnReStore()
         {
             if (AdManager.Instance != null)
-                AdManager.Instance.RectanHide();
+                AdManager.Instance.RectangleHide();
             IsIAPDialogBtn = false;
             IsIAPDialogCloseBtn = false;
             IsIAPDialog = true;

@@ -1,7 +1,6 @@
 using GameExtention;
 using UI;
 using UnityEngine;
-using Xft;
 
 namespace UI
 {

@@ -338,7 +338,7 @@ namespace UI
                 IsColl = true;
                 if (AdManager.Instance != null && !IAPExtention.GetRemoveAdsFlug())
                 {
-                    AdManager.Instance.RectanHide();
+                    AdManager.Instance.RectangleHide();
                 }
                 Singleton<SoundControl>.Instance.Show();
             }

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace StageExtension
+{
+    /// <summary>
+    /// 押されたキーの判定
+    /// </summary>
+    public delegate void PushedKeyCheck(List<int> values);
+}
