@@ -543,7 +543,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
         if (bgtags.Count >= 1)
         {
             StackString tmp = new StackString();
-            foreach (string tag in bgtags)
+            foreach (string tag in System.Linq.Enumerable.Reverse(bgtags))
             {
                 if (tag != stagetag)
                 {

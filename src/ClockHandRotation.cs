@@ -56,7 +56,7 @@ public class ClockHandRotation : MonoBehaviour
         if(IsAnswer || isrotation) return;
         isrotation = true;
         int num = this.pushcounts[1] + addmin;
-        this.pushcounts[1] = num >= 59 ? num - 60 : num;
+        this.pushcounts[1] = num >= 60 ? num - 60 : num;
         mincount += addmin;
         if(SingletonMonoBehaviour<AudioController>.Instance != null)
         {
@@ -70,7 +70,7 @@ public class ClockHandRotation : MonoBehaviour
         if(IsAnswer || isrotation) return;
         isrotation = true;
         int num = this.pushcounts[2] + addsecond;
-        this.pushcounts[2] = num >= 59 ? num - 60 : num;
+        this.pushcounts[2] = num >= 60 ? num - 60 : num;
         if(SingletonMonoBehaviour<AudioController>.Instance != null)
         {
             AudioController.Play("btn");
@@ -96,7 +96,7 @@ public class ClockHandRotation : MonoBehaviour
         var hourtarget = Quaternion.Euler(0,0,houreuler.z-0.5f*addclock);
 
         var mineuler = hands[1].LocalRotation.eulerAngles;
-        var mintarget = Quaternion.Euler(0,0,houreuler.z-0.5f*addclock);
+        var mintarget = Quaternion.Euler(0,0,mineuler.z-0.1f*addclock);
 
         while(diff <= interval)
         {
@@ -134,7 +134,7 @@ public class ClockHandRotation : MonoBehaviour
         }
         else if(index == 2)
         {
-            hands[1].LocalRotation = hourtarget;
+            hands[1].LocalRotation = mintarget;
         }
 
 

@@ -161,6 +161,8 @@ public class LogMessage : MonoBehaviour
     void Awake()
     {
         viewcamera.gameObject.SetActive(false);
+        contents_filter = loglabel.GetComponent<ContentSizeFitter>();
+        Application.logMessageReceived += OnLogMessage;
         //Activeを切ることでUpdateと処理を封じる
         enabled = false;
     }

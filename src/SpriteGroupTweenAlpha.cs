@@ -128,7 +128,7 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 			//開始処理
 			if (!isdelay) {
 				isdelay = true;
-				delaytime = Time.realtimeSinceStartup + delay;
+				delaytime = Time.realtimeSinceStartup;
 			}
 
 			//待機時間を過ぎるまで待つ

@@ -41,6 +41,7 @@ public class UILabelTypewriter : MonoBehaviour
         if (IsPlaying)
             return;
         IsPlaying = true;
+        isskip = false;
         CoroutineCommon.Start(IPlay());
     }
 

@@ -913,7 +913,7 @@ namespace UI
         windowlabel.GetLabel.color = normalfont_color;
         if(chara == "不明")
         {
-          windowlabel.GetLabel.color = "7FFF00FF".ToColor();
+          windowlabel.GetLabel.color = "#7FFF00FF".ToColor();
         }
       }
 
