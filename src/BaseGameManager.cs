@@ -154,6 +154,11 @@ public class BaseGameManager : Singleton<BaseGameManager>
         {
             GetItem.Init(Singleton<BaseGameManager>.Instance, ItemUpEvent);
         }
+        GetEscapeDoor = transform.GetComponentInChildren<EscapeSystem.ObjReference.EscapeDoor>(true);
+        if (GetEscapeDoor != null)
+        {
+            GetEscapeDoor.Init(Singleton<BaseGameManager>.Instance);
+        }
         SaveDataToObj[] saveobj = transform.GetComponentsInChildren<SaveDataToObj>(true);
         for (int i = 0; i < saveobj.Length; ++i)
         {

@@ -36,6 +36,11 @@ namespace EscapeSystem
                     addevent.Invoke();
                 }
             }
+
+            public void RemoveEvent(UnityAction unityaction)
+            {
+                addevent.RemoveListener(unityaction);
+            }
         }
 
         [System.Serializable]
@@ -50,10 +55,17 @@ namespace EscapeSystem
 
         public void AddEvent(string calltag, UnityAction unityaction)
         {
+            UnityEvent addev = new UnityEvent();
+            addev.AddListener(unityaction);
+            addeventlist.Add(new AddEventData(calltag, addev));
         }
 
         public void RemoveEvent(UnityAction unityaction)
         {
+            for(int i = 0;i < addeventlist.Count;i++)
+            {
+                addeventlist[i].RemoveEvent(unityaction);
+            }
         }
 
         public void Execute(string calltag)

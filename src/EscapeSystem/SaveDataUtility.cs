@@ -244,7 +244,7 @@ namespace EscapeSystem
 		/// </summary>
 		public static bool GetBool(bool isand, params string[] keys)
 		{
-			bool ret = true;
+			bool ret = isand;
 			for (int i = 0; i < keys.Length; i++)
 			{
 				if(isand)
@@ -253,7 +253,7 @@ namespace EscapeSystem
 				}
 				else
 				{
-					ret = GetBool(keys[i], false);
+					ret |= GetBool(keys[i], false);
 				}
              }
 			return ret;
@@ -540,6 +540,7 @@ namespace EscapeSystem
 		public static void InitData()
 		{
 			savedatas.Clear();
+			updatefiles.Clear();
 
 			List<string> filenames = GetFileNames();
 			for (int i = 0; i < filenames.Count; i++)
@@ -565,6 +566,7 @@ namespace EscapeSystem
 				{
 					savedatas.Remove(filenames[i]);
 				}
+				updatefiles.Remove(filenames[i]);
 				if (File.Exists(path))
 				{
 					File.Delete(path);

@@ -61,7 +61,7 @@ namespace GameExtention
 				yield break;
 			}
 
-			var bundleurl = PublicMethod.StringBuild("https://assets.example/", "sakurafestival", "/import/AssetBundles/");
+			var bundleurl = PublicMethod.StringBuild(System.Environment.GetEnvironmentVariable("ASSET_BUNDLE_URL") ?? "https://assets.example/", "sakurafestival", "/import/AssetBundles/");
 			AssetBundleManager.SetSourceAssetBundleURL(bundleurl);
 			var request = AssetBundleManager.Initialize();
 

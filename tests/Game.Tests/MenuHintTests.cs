@@ -10,12 +10,6 @@ namespace Game.Tests
 {
     public class MenuHintTests : EngineTest
     {
-        public MenuHintTests()
-        {
-            // A reward-movie listener of an earlier test's hint screen would answer this test's movie.
-            typeof(AdInterstitial).GetField("OnMovieEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-
         static StageScenes Stage() => StageScenes.Register("Stage01", typeof(BaseGameManager), st =>
         {
             st.Room("さくらの部屋", "さくらの部屋", true);

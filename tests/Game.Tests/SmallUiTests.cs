@@ -31,7 +31,7 @@ namespace Game.Tests
         public void J62_ShowHideSwitches()
         {
             ActiveSwitch objswitch = null, spriteswitch = null;
-            GameObject target = null, android = null, ios = null, both = null, shown = null, hidden = null;
+            GameObject target = null, android = null, ios = null, shown = null, hidden = null;
             SpriteRenderer sprite = null;
             UnityHost.Build(() =>
             {

@@ -30,6 +30,10 @@ namespace Game.Tests
             AdManager.History.Clear();
             AdInterstitial.IsExclusion = false;
             AdUtility.IsAd = true;
+            // The settings asset is kept once loaded, and a reward-movie listener of an earlier hint screen would
+            // answer this test's movie: drop both.
+            typeof(Act.ActDataUtility).GetField("asset", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(AdInterstitial).GetField("OnMovieEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             foreach (var p in new[] { "IsActive", "IsFadeLock", "IsFadeIn" })
                 typeof(CameraFade).GetProperty(p).SetValue(null, false);
         }
