@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using EscapeSystem;
 using TMPro;
 using UnityEngine;
@@ -448,6 +449,45 @@ namespace Game.Tests
             c[1].IsRender = false;
             cl.ContentsShow();
             Assert.True(c[1].IsRender);
+        }
+
+        [Fact]
+        public void J52_TwoTapExchange()
+        {
+            ObjctExchange ex = null; UpObjEvent[] o = null;
+            UnityHost.Build(() =>
+            {
+                ex = Piece.Make<ObjctExchange>("exchange");
+                o = new[] { "a", "b", "c" }.Select((n, i) => Piece.At<UpObjEvent>(n, i - 1, 0, ex.transform, typeof(SpriteRenderer), typeof(BoxCollider2D))).ToArray();
+                foreach (var u in o) u.GetComponent<SpriteRenderer>().sprite = Sprite.Create(u.name);
+                UnityHost.SetField(ex, "exchangeobjs", o.ToList());
+            });
+            foreach (var u in o) u.Init();
+            List<int> got = null;
+            ex.Init(k => got = new List<int>(k));
+            string Sprites() => string.Join("", o.Select(u => u.GetComponent<SpriteRenderer>().sprite.name));
+
+            // The first tap lifts the piece; tapping it again puts it back, and nothing is reported.
+            ex.OnObjTap(1);
+            Assert.False(o[0].IsColl);
+            UnityHost.Run(0.5f);
+            Assert.Equal(0.3f, o[1].transform.localPosition.y, 3);
+            Assert.True(o[0].IsColl);
+            ex.OnObjTap(1);
+            UnityHost.Run(0.5f);
+            Assert.Equal(0f, o[1].transform.localPosition.y, 3);
+            Assert.Null(got);
+
+            // Two different pieces swap their sprites and orders.
+            ex.OnObjTap(0);
+            UnityHost.Run(0.5f);
+            ex.OnObjTap(2);
+            Assert.Equal("2,1,0", Piece.Keys(got));
+            Assert.Equal("cba", Sprites());
+            Assert.Equal(0f, o[0].transform.localPosition.y, 3);
+            ex.IsAnswer = true;
+            ex.OnObjTap(0);
+            Assert.True(o[1].IsColl);
         }
     }
 }
