@@ -12,7 +12,7 @@ public static class TitleScenes
     public static void Register()
     {
         UnityHost.RegisterScene("Home", BuildHome);
-        UnityHost.RegisterScene("SoundControl", BuildSoundControl);
+        UnityHost.RegisterScene("SoundControl", () => BuildSoundControl());
     }
 
     // A SceneData asset listing the given scenes, all enabled.
@@ -69,7 +69,7 @@ public static class TitleScenes
     }
 
     // The sound panel (hidden until shown) with its three sliders, and the audio controller kept with it.
-    static void BuildSoundControl()
+    public static SoundControl BuildSoundControl()
     {
         var root = new GameObject("SoundControl");
         root.AddComponent<AudioController>();
@@ -85,6 +85,7 @@ public static class TitleScenes
         global.onValueChanged.AddPersistentListener(v => control.OnGlobalVolChanged());
         bgm.onValueChanged.AddPersistentListener(v => control.OnBGMVolChanged());
         se.onValueChanged.AddPersistentListener(v => control.OnSEVolChanged());
+        return control;
     }
 
     static GameObject Child(string name, Transform parent, bool active = true)

@@ -9,23 +9,6 @@ namespace Game.Tests
 {
     public class EffectsCameraTests : EngineTest
     {
-        static T Make<T>(string name, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent;
-            return go.AddComponent<T>();
-        }
-
-        static void NewCameraFade()
-        {
-            var cf = Make<CameraFade>("CameraFade");
-            UnityHost.SetField(cf, "canvas", cf.gameObject.AddComponent<Canvas>());
-            Make<Image>("fade", cf.transform);
-            var text = Make<Text>("loading", cf.transform);
-            text.gameObject.AddComponent<CanvasGroup>();
-            UnityHost.SetField(cf, "loading_label", text);
-        }
-
         [Fact]
         public void J61_Effects()
         {
@@ -40,7 +23,7 @@ namespace Game.Tests
             for (int i = 0; i < 10; i++) numbers.Add(Sprite.Create("number" + i));
             UnityHost.RegisterScene("Stage03", () =>
             {
-                NewCameraFade();
+                TitleScenes.BuildCameraFade();
                 fx = Make<SparkleEffect>("Sparkle");
                 anima = fx.gameObject.AddComponent<Animator>();
                 var body = new GameObject("body");

@@ -12,13 +12,6 @@ namespace Game.Tests
 {
     public class HelperTests : EngineTest
     {
-        static T Make<T>(string name, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent;
-            return go.AddComponent<T>();
-        }
-
         static void Near(Color expected, Color actual)
         {
             Assert.Equal(expected.r, actual.r, 3);

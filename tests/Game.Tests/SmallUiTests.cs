@@ -11,13 +11,6 @@ namespace Game.Tests
 {
     public class SmallUiTests : EngineTest
     {
-        static T Make<T>(string name, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent;
-            return go.AddComponent<T>();
-        }
-
         // The device stand-in is static: put it back for the next test.
         public override void Dispose()
         {

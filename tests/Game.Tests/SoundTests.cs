@@ -18,20 +18,11 @@ namespace Game.Tests
             var contents = new UGUIVolumeContents[3];
             UnityHost.Build(() =>
             {
-                var go = new GameObject("SoundControl");
-                canvas = go.AddComponent<Canvas>();
-                canvas.enabled = false;
-                global = NewSlider("global");
-                bgm = NewSlider("bgm");
-                se = NewSlider("se");
-                sc = go.AddComponent<SoundControl>();
-                UnityHost.SetField(sc, "self", canvas);
-                UnityHost.SetField(sc, "global", global);
-                UnityHost.SetField(sc, "bgm", bgm);
-                UnityHost.SetField(sc, "se", se);
-                global.onValueChanged.AddPersistentListener(_ => sc.OnGlobalVolChanged());
-                bgm.onValueChanged.AddPersistentListener(_ => sc.OnBGMVolChanged());
-                se.onValueChanged.AddPersistentListener(_ => sc.OnSEVolChanged());
+                sc = TitleScenes.BuildSoundControl();
+                canvas = UnityHost.GetField<Canvas>(sc, "self");
+                global = UnityHost.GetField<Slider>(sc, "global");
+                bgm = UnityHost.GetField<Slider>(sc, "bgm");
+                se = UnityHost.GetField<Slider>(sc, "se");
                 for (int i = 0; i < 3; i++)
                 {
                     var slider = NewSlider("volume" + i);

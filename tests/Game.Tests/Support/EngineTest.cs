@@ -38,6 +38,13 @@ namespace Game.Tests
                 typeof(CameraFade).GetProperty(p).SetValue(null, false);
         }
 
+        protected static T Make<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent;
+            return go.AddComponent<T>();
+        }
+
         static void ClearStatic(Type type, string field)
             => ((IDictionary)type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 

@@ -323,23 +323,14 @@ namespace Game.Tests
 
         void BuildSoundControl()
         {
-            var root = Go("SoundControl");
-            Add<AudioController>(root);
-            Sound = Add<SoundControl>(root, "self", Add<Canvas>(root), "global", Make<Slider>("Global", root.transform),
-                "bgm", Make<Slider>("BGM", root.transform), "se", Make<Slider>("SE", root.transform));
+            Sound = TitleScenes.BuildSoundControl();
         }
 
         void BuildStageScene()
         {
-            Scenes = ScriptableObject.CreateInstance<SceneData>();
-            foreach (var n in new[] { "Home", "Select", "Stage01", "Stage02", "Stage03", "Stage04", "Stage05", "Stage06", "Stage07", "ED" })
-                Scenes.SceneInfos.Add(new SceneData.SceneInfo(n, true));
+            Scenes = TitleScenes.Data(TitleScenes.Scenes);
             Merge = Make<SceneMerge>("SceneMerge", null, "scenedata", Scenes);
-
-            var fade = Go("CameraFade");
-            var label = Make<Text>("Loading", fade.transform);
-            Add<CanvasGroup>(label.gameObject);
-            Fade = Add<CameraFade>(fade, "canvas", Add<Canvas>(fade), "loading_label", label, "fadeimage", Make<Image>("Fade", fade.transform));
+            Fade = TitleScenes.BuildCameraFade();
             Pool = Make<ObjectPool>("ObjectPool", null);
             if (WithAds)
             {
