@@ -1,7 +1,7 @@
 // Stand-in for Audio Toolkit's AudioController, AudioObject and SingletonMonoBehaviour: volumes, what plays and for how long; no sound is made.
 // The static API works with or without an AudioController in the scene (the game checks Instance before some sounds).
 // Every clip is a blank placeholder ClipLength seconds long on the virtual clock; music loops until stopped.
-// An id's category is what the host set with SetCategory, else "BGM" for music and "SE" for sounds.
+// An id's category is "BGM" for music and "SE" for sounds.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -82,24 +82,20 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
     // Every id played, sounds and music, in order (for the host and tests).
     public static readonly List<string> Played = new List<string>();
 
-    static readonly Dictionary<string, string> categories = new Dictionary<string, string>();
     static readonly Dictionary<string, float> categoryVolumes = new Dictionary<string, float>();
     static readonly List<AudioObject> playing = new List<AudioObject>();
     static float globalVolume = 1f;
     static AudioObject music;
 
-    // For the host: forget what played, volumes and categories.
+    // For the host: forget what played and volumes.
     public static void Clear()
     {
         Played.Clear();
-        categories.Clear();
         categoryVolumes.Clear();
         playing.Clear();
         globalVolume = 1f;
         music = null;
     }
-
-    public static void SetCategory(string audioID, string category) => categories[audioID] = category;
 
     public static float GetGlobalVolume() => globalVolume;
 
@@ -113,7 +109,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 
     static AudioObject Begin(string audioID, bool loop)
     {
-        if (!categories.TryGetValue(audioID, out string category)) category = loop ? "BGM" : "SE";
+        string category = loop ? "BGM" : "SE";
         var audio = new AudioObject(audioID, category, loop);
         audio.volume = globalVolume * GetCategoryVolume(category);
         Live().Add(audio);

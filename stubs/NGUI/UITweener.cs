@@ -27,7 +27,6 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public void PlayForward() => Play(true);
-    public void PlayReverse() => Play(false);
 
     // Plays on from the current factor towards 1 (forward) or 0.
     public void Play(bool forward)

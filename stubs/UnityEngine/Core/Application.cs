@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        public static bool isPlaying => true;
         public static string persistentDataPath => Folder("UNITY_PERSISTENT_DATA_PATH", "game-persistent");
         public static string streamingAssetsPath => Folder("UNITY_STREAMING_ASSETS_PATH", "game-streaming");
 

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8 }
+    public enum HideFlags { HideInHierarchy = 1, NotEditable = 8 }
 
     public class Object
     {
@@ -77,10 +77,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
-        public static Object Instantiate(Object original) => Clone(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent);
 
         static Object Clone(Object original, Transform parent)
         {

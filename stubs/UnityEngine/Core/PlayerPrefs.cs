@@ -81,12 +81,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
 
-        public static void DeleteKey(string key)
-        {
-            Prefs.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             Prefs.Clear();

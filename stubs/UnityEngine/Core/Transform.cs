@@ -48,8 +48,6 @@ namespace UnityEngine
             for (int i = 0; i < children.Count; i++) yield return children[i];
         }
 
-        public void SetParent(Transform parent) => SetParent(parent, true);
-
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if ((object)parent == parentValue) return;
@@ -87,7 +85,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 forward = worldPosition - position;

@@ -47,9 +47,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddRuntime(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveRuntime(call);
-
         // For the host: wires a listener as the scene file would (counted by GetPersistentEventCount).
         public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
 

@@ -18,9 +18,6 @@ namespace UnityEngine
 
         public Keyframe[] keys { get; set; }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
         public float Evaluate(float time)
         {
             if (keys.Length == 0) return 0f;

@@ -21,8 +21,6 @@ namespace UnityEngine
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
 
         // The first enabled camera tagged "MainCamera", else the first enabled camera.
         public static Camera main

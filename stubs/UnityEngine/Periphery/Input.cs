@@ -28,7 +28,6 @@ namespace UnityEngine
         static bool pressed, down, up;
 
         public static Touch[] touches => (Touch[])current.Clone();
-        public static int touchCount => current.Length;
         public static Touch GetTouch(int index) => current[index];
 
         public static Vector3 mousePosition => mouse;

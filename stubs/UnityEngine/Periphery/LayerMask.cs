@@ -18,20 +18,9 @@ namespace UnityEngine
 
         public int value { get => mask; set => mask = value; }
 
-        public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int bits) => new LayerMask { mask = bits };
 
         public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int bits = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) bits |= 1 << l; }
-            return bits;
-        }
-
-        // For the host: names a layer as the project settings would.
-        public static void SetLayerName(int layer, string layerName) => names[layer] = layerName;
     }
 }

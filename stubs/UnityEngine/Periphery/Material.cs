@@ -20,7 +20,6 @@ namespace UnityEngine
         }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;

@@ -10,8 +10,6 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D

@@ -9,8 +9,6 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
-        public Material sharedMaterial { get => shared; set => shared = value; }
-
         // As in Unity, the first read gives this renderer its own copy of the shared material.
         public Material material
         {

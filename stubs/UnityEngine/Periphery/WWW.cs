@@ -40,7 +40,6 @@ namespace UnityEngine
         public bool isDone => request.IsCompleted || request.Wait(TimeSpan.FromSeconds(30));
 
         public string error => isDone ? failure : null;
-        public byte[] bytes => isDone ? data : new byte[0];
         public string text => isDone ? Encoding.UTF8.GetString(data).TrimStart('\uFEFF') : "";
 
         public override bool keepWaiting => !isDone;
