@@ -135,6 +135,7 @@ namespace Game.Tests
             Assert.Equal("ドアテンキー", s.Manager.StageTag);
             input.OnLever(0);
             UnityHost.Run(0.2f);
+            Assert.False(input.IsAnswer);                          // "100": a wrong code leaves it shut
             input.OnLever(0);
             input.OnLever(2);
             Assert.True(input.IsAnswer);
