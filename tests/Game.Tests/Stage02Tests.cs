@@ -38,13 +38,7 @@ namespace Game.Tests
                 m.vase = StageScenes.Make<DragMoveObject>("vase", room.transform, "viewcamera", sc.BgCam, "limit_on", false);
                 StageScenes.Set(m.vase, "self", m.vase.transform, "coll", StageScenes.Add<BoxCollider2D>(m.vase.gameObject));
                 m.vasedrag = StageScenes.Add<BoxCollider2D>(StageScenes.Go("vasedrag", room.transform, 3, 1));
-                m.input = StageScenes.Make<Text3DLock>("input", sc.Room("アップ", "入力").transform, "inputtype", Text3DLock.InputType.NUMBER);
-                for (int i = 0; i < 2; i++)
-                {
-                    var b = StageScenes.Make<ButtonTextMesh>("digit" + i, m.input.transform);
-                    StageScenes.Set(b, "textmesh", StageScenes.Add<TextMesh>(b.gameObject));
-                    UnityHost.GetField<ButtonTextMeshList>(m.input, "buttons").Add(b);
-                }
+                m.input = StageScenes.TextLock("input", sc.Room("アップ", "入力").transform, 2, "inputtype", Text3DLock.InputType.NUMBER);
                 m.answertext = "31";
                 m.door = StageScenes.Make<Animator>("door", room.transform);
             });

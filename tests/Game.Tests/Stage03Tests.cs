@@ -48,13 +48,7 @@ namespace Game.Tests
                 bg.wind.SetActive(false);
                 bg.cloth = Tweened("cloth", room, m.ClothTweenFinish);
                 wire = sc.BgObj(room.GetComponent<BgObjGroup>(), "wire");
-                doorlock = StageScenes.Make<CountLock>("doorlock", sc.Room("アップ", "ドアロック").transform);
-                for (int i = 0; i < 3; i++)
-                {
-                    var b = StageScenes.Make<ButtonSprite>("key" + i, doorlock.transform);
-                    StageScenes.Set(b, "render", StageScenes.Add<SpriteRenderer>(b.gameObject), "coll2d", StageScenes.Add<BoxCollider2D>(b.gameObject));
-                    UnityHost.GetField<ButtonSpriteList>(doorlock, "buttons").Add(b);
-                }
+                doorlock = StageScenes.KeyLock("doorlock", sc.Room("アップ", "ドアロック").transform, 3);
                 StageScenes.Set(m, "window_dirt", Fader("windowdirt", room, m.WindowDirtTweenFinish), "kettle_dirt", Fader("kettledirt", room, m.KettleTweenFinish),
                     "window", Tweened("window", room, m.WindowTweenFinish), "wire", wire, "door", door = StageScenes.Make<Animator>("door", room),
                     "doorlock", doorlock, "doorlock_answer", new List<int> { 2, 0, 1 });

@@ -42,18 +42,9 @@ namespace Game.Tests
 
                 // the armoire's two-digit lock ("52") and the door's sequence lock (3, 1, 2)
                 locks.armoire_lock = st.BgObj(hall, "タンスロック");
-                locks.armoire = StageScenes.Make<Text3DLock>("ArmoireLock", st.Up.transform, "inputtype", Text3DLock.InputType.NUMBER);
-                for (int i = 0; i < 2; i++)
-                    Fields<StageExtension.ButtonTextMeshList>(locks.armoire, "buttons").Add(StageScenes.Make<ButtonTextMesh>("Digit" + i,
-                        locks.armoire.transform, "textmesh", StageScenes.Make<TextMesh>("Text" + i, locks.armoire.transform)));
+                locks.armoire = StageScenes.TextLock("ArmoireLock", st.Up.transform, 2, "inputtype", Text3DLock.InputType.NUMBER);
                 locks.armoire_answer = "52";
-                locks.door = StageScenes.Make<CountLock>("DoorLock", st.Up.transform);
-                for (int i = 0; i < 4; i++)
-                {
-                    var key = StageScenes.Go("Key" + i, locks.door.transform);
-                    Fields<StageExtension.ButtonSpriteList>(locks.door, "buttons").Add(StageScenes.Add<ButtonSprite>(key,
-                        "render", StageScenes.Add<SpriteRenderer>(key), "coll2d", StageScenes.Add<BoxCollider2D>(key), "_self", key));
-                }
+                locks.door = StageScenes.KeyLock("DoorLock", st.Up.transform, 4);
                 locks.door_answer = new List<int> { 3, 1, 2 };
             });
             s.ItemSprites("item_1_scissors", "item_5_ash_brush", "item_5_ash");

@@ -48,13 +48,7 @@ namespace Game.Tests
                 m.door = StageScenes.Make<Animator>("Door", garden.transform);
 
                 // the box's sequence lock (2, 0, 3, 1)
-                m.input = StageScenes.Make<CountLock>("BoxLock", st.Up.transform);
-                for (int i = 0; i < 4; i++)
-                {
-                    var key = StageScenes.Go("Key" + i, m.input.transform);
-                    Fields<StageExtension.ButtonSpriteList>(m.input, "buttons").Add(StageScenes.Add<ButtonSprite>(key,
-                        "render", StageScenes.Add<SpriteRenderer>(key), "coll2d", StageScenes.Add<BoxCollider2D>(key), "_self", key));
-                }
+                m.input = StageScenes.KeyLock("BoxLock", st.Up.transform, 4);
                 m.answer = new List<int> { 2, 0, 3, 1 };
             });
             s.ItemSprites("item_6_string", "item_7_tool_1", "item_6_scoop", "item_6_key_1", "item_6_key_2");

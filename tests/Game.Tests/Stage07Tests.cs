@@ -62,19 +62,10 @@ namespace Game.Tests
                 vase = StageScenes.Add<TweenObject>(go);
 
                 // the shelf's letter lock ("はな") and the door's sequence lock (1, 1, 0)
-                locks.shelf = StageScenes.Make<Text3DLock>("ShelfLock", st.Up.transform);
+                locks.shelf = StageScenes.TextLock("ShelfLock", st.Up.transform, 2);
                 foreach (var l in new[] { "い", "は", "な" }) Fields<StageExtension.StringList>(locks.shelf, "labels").Add(l);
-                for (int i = 0; i < 2; i++)
-                    Fields<StageExtension.ButtonTextMeshList>(locks.shelf, "buttons").Add(StageScenes.Make<ButtonTextMesh>("Letter" + i,
-                        locks.shelf.transform, "textmesh", StageScenes.Make<TextMesh>("Text" + i, locks.shelf.transform)));
                 locks.shelf_answer = "はな";
-                locks.door = StageScenes.Make<CountLock>("DoorLock", st.Up.transform);
-                for (int i = 0; i < 2; i++)
-                {
-                    var key = StageScenes.Go("Key" + i, locks.door.transform);
-                    Fields<StageExtension.ButtonSpriteList>(locks.door, "buttons").Add(StageScenes.Add<ButtonSprite>(key,
-                        "render", StageScenes.Add<SpriteRenderer>(key), "coll2d", StageScenes.Add<BoxCollider2D>(key), "_self", key));
-                }
+                locks.door = StageScenes.KeyLock("DoorLock", st.Up.transform, 2);
                 locks.door_answer = new List<int> { 1, 1, 0 };
             });
             s.ItemSprites("item_1_scissors", "item_7_tool_1", "item_7_box_1", "item_7_tool_2", "item_7_tool_3", "item_7_key",

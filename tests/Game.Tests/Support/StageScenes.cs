@@ -124,6 +124,29 @@ namespace Game.Tests
 
         public static T Make<T>(string name, Transform parent, params object[] fields) where T : Component => Add<T>(Go(name, parent), fields);
 
+        /// <summary>A sequence lock with its key buttons (sprite and collider each), as a stage's close-up holds it.</summary>
+        public static CountLock KeyLock(string name, Transform parent, int keys)
+        {
+            var keylock = Make<CountLock>(name, parent);
+            for (int i = 0; i < keys; i++)
+            {
+                var key = Go("Key" + i, keylock.transform);
+                UnityHost.GetField<StageExtension.ButtonSpriteList>(keylock, "buttons").Add(Add<ButtonSprite>(key,
+                    "render", Add<SpriteRenderer>(key), "coll2d", Add<BoxCollider2D>(key), "_self", key));
+            }
+            return keylock;
+        }
+
+        /// <summary>A text lock with its TextMesh buttons.</summary>
+        public static Text3DLock TextLock(string name, Transform parent, int buttons, params object[] fields)
+        {
+            var textlock = Make<Text3DLock>(name, parent, fields);
+            for (int i = 0; i < buttons; i++)
+                UnityHost.GetField<StageExtension.ButtonTextMeshList>(textlock, "buttons").Add(Make<ButtonTextMesh>("Button" + i,
+                    textlock.transform, "textmesh", Make<TextMesh>("Text" + i, textlock.transform)));
+            return textlock;
+        }
+
         public static void Set(object target, params object[] fields)
         {
             for (int i = 0; i < fields.Length; i += 2) UnityHost.SetField(target, (string)fields[i], fields[i + 1]);
