@@ -2,7 +2,6 @@
  * Keeps pooled objects as children of its own transform; IAllRemove destroys them all.
  */
 using System.Collections;
-using UnityEngine;
 
 public class ObjectPool : Singleton<ObjectPool>
 {
