@@ -229,6 +229,11 @@ public class BaseGameManager : Singleton<BaseGameManager>
         GetUpScreen.OnUpCloseEvent = UpCloseEvent;
         GetUpScreen.OnAllClose += UpAllCloseEvent;
         GetTextWindow = GetUIManager.GetComponentInChildren<UITextWindow>();
+        GetCharaSwitch = GetUIManager.GetComponentInChildren<UICharaSwitchButton>(true);
+        if (GetCharaSwitch != null)
+        {
+            GetCharaSwitch.buttonevent += GetTextWindow.SerifLabelChange;
+        }
         st_leveltag = SceneMerge.GetActiveSceneID("stage_");
         upframe = GetBgObj.GetUpFrame;
         GetUIManager.ToolBar.SetBgUpCloseEvent(OnBgUpClose);

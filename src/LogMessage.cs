@@ -247,6 +247,7 @@ public class LogMessage : MonoBehaviour
     public void LogShowSwitch()
     {
         isshow = !isshow;
+        viewcamera.gameObject.SetActive(isshow);
     }
 
     public void LogDelete()

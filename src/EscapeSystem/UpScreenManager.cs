@@ -3,8 +3,9 @@
  * close-up, found by that UpObjEvent's eventtag; Init lists them and hides them. Show and
  * NoEventShow open one on top of the ones already open (only the top one is visible), Close shuts
  * the top one and shows the one under it, AllClose shuts them all. While any is open the up camera
- * and the background's up effect are on, background taps are stopped, and the bottom bar shows the
- * close button instead of the arrows. OnShow, OnUpCloseEvent and OnAllClose call the manager back.
+ * and the background's up effect are on, background taps are stopped (as they are while IsCollLock
+ * holds), and the bottom bar shows the close button instead of the arrows. OnShow, OnUpCloseEvent
+ * and OnAllClose call the manager back.
  */
 using UnityEngine;
 using System.Collections;
@@ -244,7 +245,7 @@ namespace EscapeSystem
 
             if (manager.GetBgObj != null)
             {
-                manager.GetBgObj.IsColl = isup;
+                manager.GetBgObj.IsColl = isup || IsCollLock;
             }
 
             var toolbar = manager.GetToolBar;

@@ -163,21 +163,21 @@ namespace GameExtention
 			return self.ToHSV().Value;
 		}
 		
-		public static void SetHue(this Color self, float hue)
+		public static void SetHue(ref this Color self, float hue)
 		{
 			var hsv = self.ToHSV();
 			hsv.Hue = hue;
 			self = hsv.ToColor;
 		}
 		
-		public static void SetSaturation(this Color self, float saturation)
+		public static void SetSaturation(ref this Color self, float saturation)
 		{
 			var hsv = self.ToHSV();
 			hsv.Saturation = saturation;
 			self = hsv.ToColor;
 		}
 		
-		public static void SetValue(this Color self, float value)
+		public static void SetValue(ref this Color self, float value)
 		{
 			var hsv = self.ToHSV();
 			hsv.Value = value;

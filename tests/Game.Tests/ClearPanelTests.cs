@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using EscapeSystem;
 using GameServer;
 using UnityEngine;
@@ -63,10 +62,10 @@ namespace Game.Tests
             Assert.Contains("rectangle show レクタングル", AdManager.History);
             Assert.True(UnityHost.RunUntil(() => m.IsCleared && room == null, 3f));   // IClean → IDustClean
 
-            for (int i = 0; i < 300 && server.Posts.Count == 0; i++) { UnityHost.Step(); Thread.Sleep(10); }
+            Assert.Equal(new[] { ("/log", "type=clearstage&value=1") }, server.Posts);   // posted through WWW, frame by frame
             s.Clear.SetData();                                     // cleared before: no second log
-            for (int i = 0; i < 20; i++) { UnityHost.Step(); Thread.Sleep(10); }
-            Assert.Equal(new[] { ("/log", "type=clearstage&value=1") }, server.Posts);
+            UnityHost.Step(2);
+            Assert.Single(server.Posts);
 
             s.Clear.OnMail();
             Assert.StartsWith("mailto:support@example.com?subject=", UnityHost.OpenedURLs[^1]);

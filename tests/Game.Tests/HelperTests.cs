@@ -37,6 +37,12 @@ namespace Game.Tests
             var teal = new Color(0.2f, 0.6f, 0.8f);
             Near(teal, new HSV(teal).ToColor);
             Assert.Equal(0.8f, teal.ToValue(), 3);
+            var c = Color.red;
+            c.SetHue(0.5f);
+            Near(new Color(0f, 1f, 1f), c);
+            c.SetSaturation(0f);
+            c.SetValue(0.5f);
+            Near(new Color(0.5f, 0.5f, 0.5f), c);
 
             UILabel label = null, copy = null, copybase = null;
             TextMesh meshfrom = null, meshto = null;

@@ -151,6 +151,11 @@ namespace Game.Tests
             Assert.Empty(Lines());
             console.OnLogWarning();
             Assert.Equal(new[] { "<color=yellow>low fps</color>" }, Lines());
+
+            UnityHost.Call(console, "LogShowSwitch");   // the wired show button
+            Assert.True(viewcamera.gameObject.activeSelf);
+            UnityHost.Call(console, "LogShowSwitch");
+            Assert.False(viewcamera.gameObject.activeSelf);
         }
 
         [Fact]

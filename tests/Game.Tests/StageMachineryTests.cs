@@ -238,6 +238,14 @@ namespace Game.Tests
             Assert.False(s.Up.IsUp || Obj("箱").activeSelf);
             Assert.Equal(new[] { "鍵", "箱", "鍵", "箱" }, closed);
 
+            // Under a stage's lock, the last close-up's closing leaves background taps blocked until the lock ends.
+            s.Up.Show("箱");
+            s.Manager.EventLock(true);
+            s.Up.Close();
+            Assert.True(s.Bg.IsColl);
+            s.Manager.EventLock(false);
+            Assert.False(s.Bg.IsColl);
+
             s.Manager.StartCoroutine(s.Up.IDestroy());
             UnityHost.Step(3);
             Assert.Equal(0, s.Up.transform.childCount);

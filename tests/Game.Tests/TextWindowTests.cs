@@ -184,11 +184,20 @@ namespace Game.Tests
             UnityHost.Run(0.3f);
             Assert.Equal(new Vector3(1f, 0f, 0f), slider.transform.localPosition);
 
+            // The window follows: the next line takes the name plate and label of the view without portraits.
+            s.TextWindow.OnShow(s.StageLevel, "会話");
+            UnityHost.Step(4);
+            Assert.True(plateNone.gameObject.activeSelf);
+            Assert.False(plateChara.gameObject.activeSelf);
+            Assert.Equal("plate_sakura", plateNone.sprite2D.name);
+            Assert.Equal("こん", labelNone.Label);
+
             // And back.
             s.CharaSwitch.OnSwitch();
             Assert.True(CharaSwitch.IsChara);
             Assert.Equal(1, PlayerPrefs.GetInt("ischara", 0));
             Assert.Equal(Color.white, sprite.color);
+            Assert.True(plateChara.gameObject.activeSelf && !plateNone.gameObject.activeSelf);
             UnityHost.Run(0.3f);
             Assert.Equal(Vector3.zero, slider.transform.localPosition);
             Assert.Equal(2, events);

@@ -1,5 +1,7 @@
-// Stand-in for Unity's WWW: a real HTTP GET through HttpClient on a background task.
+// Stand-in for Unity's WWW and WWWForm: a real HTTP GET, or a POST of the form's fields, through HttpClient on a
+// background task.
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -15,14 +17,17 @@ namespace UnityEngine
         byte[] data = new byte[0];
         string failure;
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null) { }
+
+        public WWW(string url, WWWForm form)
         {
             this.url = url;
             request = Task.Run(async () =>
             {
                 try
                 {
-                    using var response = await client.GetAsync(url, cancel.Token);
+                    using var response = form == null ? await client.GetAsync(url, cancel.Token)
+                        : await client.PostAsync(url, new FormUrlEncodedContent(form.fields), cancel.Token);
                     data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
                     if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
@@ -45,5 +50,14 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
 
         public void Dispose() => cancel.Cancel();
+    }
+
+    // Fields posted as application/x-www-form-urlencoded, in the order added.
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
 }
