@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UIAnchor, UICamera, UIRoot, UIGrid and NGUITools.AddChild: objects placed and cameras found; nothing is drawn.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -34,10 +35,34 @@ public class UIAnchor : MonoBehaviour
     }
 }
 
-// Touches reach objects through the host's SendMessage (OnPress, OnClick); the UICamera names the camera that sees the UI.
+// The UICamera names the camera that sees the UI. The first enabled one sends NGUI's touch messages: OnPress(true) to
+// the object under a touch that begins, through the UICameras' cameras; when the touch ends, OnPress(false) to that
+// object, then OnClick if the touch ended over it.
 public class UICamera : MonoBehaviour
 {
+    readonly Dictionary<int, GameObject> pressed = new Dictionary<int, GameObject>();
+
     public Camera cachedCamera => GetComponent<Camera>();
+
+    void Update()
+    {
+        var cameras = FindObjectsOfType<UICamera>().Where(c => c.enabled && c.cachedCamera != null).ToArray();
+        if (cameras.FirstOrDefault() != this) return;
+        var seen = cameras.Select(c => c.cachedCamera).ToArray();
+        foreach (var t in Input.touches)
+        {
+            if (t.phase == TouchPhase.Began)
+            {
+                var go = pressed[t.fingerId] = Camera.ObjectUnder(t.position, seen);
+                if (go) UnityHost.SendMessage(go, "OnPress", true);
+            }
+            else if ((t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) && pressed.Remove(t.fingerId, out var go) && go)
+            {
+                UnityHost.SendMessage(go, "OnPress", false);
+                if (t.phase == TouchPhase.Ended && Camera.ObjectUnder(t.position, seen) == go) UnityHost.SendMessage(go, "OnClick");
+            }
+        }
+    }
 
     // The camera of the first enabled UICamera.
     public static Camera mainCamera

@@ -21,10 +21,11 @@ namespace Game.Tests
             return cam;
         }
 
-        static void Mouse(Component c, string message, float x, float y, bool pressed)
+        // The mouse at a world point, pressed or not, for a frame.
+        static void Mouse(float x, float y, bool pressed)
         {
             Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)), pressed);
-            UnityHost.SendMessage(c.gameObject, message);
+            UnityHost.Step();
         }
 
         static void Finger(Camera cam, float x, float y, TouchPhase phase)
@@ -90,33 +91,36 @@ namespace Game.Tests
                 var cam = Cam();
                 var rage = Piece.Make<BoxCollider2D>("rage");
                 rage.size = new Vector2(4, 4);
+                rage.transform.position = new Vector3(0, 0, 1);   // behind the piece
                 dm = Piece.Make<DragMoveObject>("piece", null, typeof(BoxCollider2D));
                 StageScenes.Set(dm, "viewcamera", cam, "self", dm.transform, "coll", dm.GetComponent<BoxCollider2D>(), "rage", rage);
-                dobj = Piece.At<DragObj>("dragobj", 3, 3);
+                dobj = Piece.At<DragObj>("dragobj", 3, 3, null, typeof(BoxCollider2D));
                 StageScenes.Set(dobj, "viewcamera", cam, "cache", dobj.transform);
             });
             bool allow = false; DragMoveObject dropped = null;
             dm.OnMouseDonwEvent += () => allow;
             dm.OnMouseUpEvent += d => dropped = d;
 
-            Mouse(dm, "OnMouseDown", 0.2f, 0, true);  // refused
-            Mouse(dm, "OnMouseDrag", 1.2f, 0.5f, true);
+            Mouse(0.2f, 0, true);  // refused
+            Mouse(1.2f, 0.5f, true);
+            Mouse(1.2f, 0.5f, false);
             Assert.Equal(Vector3.zero, dm.Position);
+            Assert.Null(dropped);
             allow = true;
-            Mouse(dm, "OnMouseDown", 0.2f, 0, true);
-            Mouse(dm, "OnMouseDrag", 1.2f, 0.5f, true);
+            Mouse(0.2f, 0, true);
+            Mouse(1.2f, 0.5f, true);
             Assert.Equal(1f, dm.Position.x, 3);
             Assert.Equal(0.5f, dm.Position.y, 3);
-            Mouse(dm, "OnMouseDrag", 5.2f, 0, true);  // kept inside rage
+            Mouse(5.2f, 0, true);  // kept inside rage
             Assert.Equal(1.5f, dm.Position.x, 3);
-            Mouse(dm, "OnMouseUp", 5.2f, 0, false);
+            Mouse(5.2f, 0, false);
             Assert.Same(dm, dropped);
             dm.PositionInit();
             Assert.Equal(Vector3.zero, dm.LocalPosition);
 
-            Mouse(dobj, "OnMouseDown", 3.5f, 3, true);
-            Mouse(dobj, "OnMouseDrag", 1, 1, true);
-            Assert.Equal(0.5f, dobj.transform.position.x, 3);
+            Mouse(3.4f, 3, true);
+            Mouse(1, 1, true);
+            Assert.Equal(0.6f, dobj.transform.position.x, 3);
             Assert.Equal(1f, dobj.transform.position.y, 3);
         }
 
@@ -167,8 +171,10 @@ namespace Game.Tests
             Swipe sw = null; SwipeObj so = null; FlickTest ft = null; Transform mover = null;
             var s = Piece.Stage((s, room) =>
             {
-                sw = StageScenes.Make<Swipe>("swipe", room.transform, "camera", s.BgCam);
-                so = StageScenes.Make<SwipeObj>("swipeobj", room.transform, "direction", "RIGHT", "min", 0.9f, "max", 1f, "viewcamera", s.BgCam);
+                sw = StageScenes.Add<Swipe>(StageScenes.Go("swipe", room.transform, -3, 0), "camera", s.BgCam);
+                StageScenes.Add<BoxCollider2D>(sw.gameObject);
+                so = StageScenes.Add<SwipeObj>(StageScenes.Go("swipeobj", room.transform, 3, 0), "direction", "RIGHT", "min", 0.9f, "max", 1f, "viewcamera", s.BgCam);
+                StageScenes.Add<BoxCollider2D>(so.gameObject);
                 UnityHost.SetField(so, "cache", so.transform);
                 var ev = s.BgObj(room, "flick", 0, 0, 4, 4);
                 mover = StageScenes.Go("mover", room.transform, 0, 2).transform;
@@ -181,11 +187,11 @@ namespace Game.Tests
             foreach (var d in new[] { "up", "down", "left", "right" }) { var n = d; StageScenes.Wire(sw, "swipe_" + d, () => got.Add(n)); }
             StageScenes.Wire(so, "finish", () => got.Add("finish"));
 
-            Mouse(sw, "OnMouseDown", 0, 0, true); Mouse(sw, "OnMouseUp", 0.1f, 1, false);
-            Mouse(sw, "OnMouseDown", 0, 0, true); Mouse(sw, "OnMouseExit", -1, 0.2f, true);
-            Mouse(sw, "OnMouseDown", 0, 0, true); Mouse(sw, "OnMouseUp", 0.05f, 0, false);  // too short
-            Mouse(so, "OnMouseDown", 0, 0, true); Mouse(so, "OnMouseUp", 1, 0.1f, false);
-            Mouse(so, "OnMouseDown", 0, 0, true); Mouse(so, "OnMouseUp", 0, 1, false);      // not its way
+            Mouse(-3, 0, true); Mouse(-3, 0.4f, true); Mouse(-2.9f, 0.4f, false);    // up
+            Mouse(-3, 0, true); Mouse(-4, 0.2f, true); Mouse(-4, 0.2f, false);       // left, as the finger leaves it
+            Mouse(-3, 0, true); Mouse(-2.95f, 0, false);                             // too short
+            Mouse(3, 0, true); Mouse(4, 0.1f, false);
+            Mouse(3, 0, true); Mouse(3, 1, false);                                   // not its way
             Assert.Equal(new[] { "up", "left", "finish" }, got);
 
             Finger(s.BgCam, -0.5f, 0, TouchPhase.Began);

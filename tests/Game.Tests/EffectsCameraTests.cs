@@ -48,6 +48,7 @@ namespace Game.Tests
                 tapfx = Make<ParticleSystem>("tapfx");
                 tapfx.transform.position = new Vector3(0f, 0f, 5f);
                 tap = Make<TapEffect>("tap");
+                tap.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1280f, 720f);   // the whole screen
                 UnityHost.SetField(tap, "effect", tapfx);
                 UnityHost.SetField(tap, "viewcamera", cam);
 
@@ -88,10 +89,11 @@ namespace Game.Tests
 
             // Tap (DOWN type): the effect moves under the mouse, keeps its z and emits; a mouse up does nothing.
             Input.SetMouse(new Vector3(740f, 460f, 0f), true);
-            UnityHost.SendMessage(tap.gameObject, "OnMouseDown");
+            UnityHost.Step();
             Assert.Equal(new Vector3(100f, 100f, 5f), tapfx.transform.position);
             Assert.Equal(5, tapfx.EmittedCount);
-            UnityHost.SendMessage(tap.gameObject, "OnMouseUp");
+            Input.SetMouse(new Vector3(740f, 460f, 0f), false);
+            UnityHost.Step();
             Assert.Equal(5, tapfx.EmittedCount);
 
             // ParticleBuffer plays its system each time the object is enabled.

@@ -20,6 +20,22 @@ namespace Game.Tests
             base.Dispose();
         }
 
+        // The UI camera (NGUI's UICamera on it) looking at the origin.
+        static void UICam() => Make<Camera>("uicamera").gameObject.AddComponent<UICamera>().transform.position = new Vector3(0f, 0f, -10f);
+
+        // A finger at the middle of the screen (the origin, through the UI camera) for a frame.
+        static void Finger(TouchPhase phase)
+        {
+            Input.SetTouches(new Touch(new Vector2(640f, 360f), phase));
+            UnityHost.Step();
+        }
+
+        static void Tap()
+        {
+            Finger(TouchPhase.Began);
+            Finger(TouchPhase.Ended);
+        }
+
         [Fact]
         public void J62_ShowHideSwitches()
         {
@@ -213,6 +229,7 @@ namespace Game.Tests
             int done = 0;
             UnityHost.Build(() =>
             {
+                UICam();
                 coll = Make<BoxCollider2D>("typewriter");
                 writer = coll.gameObject.AddComponent<UILabelTypewriter>();
                 label = Make<UILabel>("label", writer.transform);
@@ -228,12 +245,12 @@ namespace Game.Tests
             writer.Play();
             Assert.True(coll.enabled);
             Assert.Equal("a", label.text);
-            UnityHost.SendMessage(writer.gameObject, "OnClick");
+            Tap();
             Assert.Equal("ab\ncd", label.text);
             Assert.False(writer.IsPlaying);
             UnityHost.Run(2f);
             Assert.Equal("ab\ncd", label.text);
-            UnityHost.SendMessage(writer.gameObject, "OnClick");
+            Tap();
             Assert.Equal("", label.text);
             Assert.Equal(1, done);
             Assert.False(coll.enabled);
@@ -244,7 +261,7 @@ namespace Game.Tests
             Assert.Equal("ab\n", label.text);
             Assert.True(UnityHost.RunUntil(() => !writer.IsPlaying, 3f));
             Assert.Equal("ab\ncd", label.text);
-            UnityHost.SendMessage(writer.gameObject, "OnClick");
+            Tap();
             Assert.Equal(2, done);
 
             writer.StartCoroutine(writer.IFadeout(0.5f));
@@ -300,6 +317,7 @@ namespace Game.Tests
             BoxCollider2D coll = null;
             UnityHost.Build(() =>
             {
+                UICam();
                 button = Make<UISprite>("button");
                 coll = button.gameObject.AddComponent<BoxCollider2D>();
                 repeat = button.gameObject.AddComponent<RepeatButton>();
@@ -310,18 +328,22 @@ namespace Game.Tests
             repeat.SetEvent(() => count++);
 
             // Held 0.6 s: once at the press, then every 0.25 s.
-            UnityHost.SendMessage(button.gameObject, "OnPress", true);
+            Finger(TouchPhase.Began);
             Assert.Equal(1, count);
             UnityHost.Run(0.6f);
             Assert.Equal(3, count);
-            UnityHost.SendMessage(button.gameObject, "OnPress", false);
+            Finger(TouchPhase.Ended);
             UnityHost.Run(1f);
             Assert.Equal(3, count);
 
-            // A gray button does not repeat.
+            // Greyed while held, it stops repeating; a grey button takes no press.
+            Finger(TouchPhase.Began);
+            Assert.Equal(4, count);
             repeat.SetActive(true, false);
             Assert.False(coll.enabled);
-            UnityHost.SendMessage(button.gameObject, "OnPress", true);
+            UnityHost.Run(1f);
+            Finger(TouchPhase.Ended);
+            Finger(TouchPhase.Began);
             UnityHost.Run(1f);
             Assert.Equal(4, count);
         }

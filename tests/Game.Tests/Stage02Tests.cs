@@ -35,7 +35,7 @@ namespace Game.Tests
                 tween.enabled = false;
                 tween.onFinished.Add(m.CaneTweenFinished);
                 bg.caneuse.gameObject.SetActive(false);
-                m.vase = StageScenes.Make<DragMoveObject>("vase", room.transform, "viewcamera", sc.BgCam, "limit_on", false);
+                m.vase = StageScenes.Add<DragMoveObject>(StageScenes.Go("vase", room.transform, -3, -1), "viewcamera", sc.BgCam, "limit_on", false);
                 StageScenes.Set(m.vase, "self", m.vase.transform, "coll", StageScenes.Add<BoxCollider2D>(m.vase.gameObject));
                 m.vasedrag = StageScenes.Add<BoxCollider2D>(StageScenes.Go("vasedrag", room.transform, 3, 1));
                 m.input = StageScenes.TextLock("input", sc.Room("アップ", "入力").transform, 2, "inputtype", Text3DLock.InputType.NUMBER);
@@ -70,10 +70,11 @@ namespace Game.Tests
             Assert.True(bg.framepaper.IsRender && bg.paper.activeSelf);
 
             Input.SetMouse(s.BgScreen(m.vase), true);              // the vase dragged under the frame
-            UnityHost.SendMessage(m.vase.gameObject, "OnMouseDown");
+            UnityHost.Step();
             Input.SetMouse(s.BgScreen(m.vasedrag), true);
-            UnityHost.SendMessage(m.vase.gameObject, "OnMouseDrag");
-            UnityHost.SendMessage(m.vase.gameObject, "OnMouseUp");
+            UnityHost.Step();
+            Input.SetMouse(s.BgScreen(m.vasedrag), false);
+            UnityHost.Step();
             Assert.True(bg.vase.activeSelf && bg.framevase.IsRender && !m.vase.IsColl);
 
             s.Behavior.OnBgUpShow("入力");                        // the door's lock close-up

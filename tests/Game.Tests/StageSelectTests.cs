@@ -74,6 +74,7 @@ namespace Game.Tests
             Assert.Equal("op_end", AudioController.GetCurrentMusic().audioID);
             var levels = grid.GetComponentsInChildren<UIStageLevel>();
             Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7", "8" }, levels.Select(l => l.Number));
+            Assert.Single(UnityHost.GetField<Delegate>(levels[1], "OnButtonClick").GetInvocationList());   // a clone has its own handler only
             Assert.Equal(new[] { true, true, false, false, false, false, false, true }, levels.Select(l => l.IsRelease));
             Assert.Equal(new[] { true, true, false, false, false, false, false, false }, levels.Select(l => l.IsClear));
             Assert.Equal("弐", levels[1].Selection);

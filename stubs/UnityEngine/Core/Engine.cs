@@ -188,7 +188,7 @@ namespace UnityEngine
             }
         }
 
-        // One frame: clock, scene loads, Start, Update, coroutines, LateUpdate, input, destruction.
+        // One frame: clock, scene loads, mouse messages, Start, Update, coroutines, LateUpdate, input, destruction.
         internal static void Frame(float frameTime)
         {
             inFrame = true;
@@ -196,6 +196,7 @@ namespace UnityEngine
             {
                 Time.Advance(frameTime);
                 SceneManager.ProcessQueue();
+                Input.SendMouseEvents();
                 foreach (var b in behaviours.ToArray())
                 {
                     if (b.started || !b.enableCalled || b.destroyed) continue;

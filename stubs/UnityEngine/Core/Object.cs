@@ -138,14 +138,14 @@ namespace UnityEngine
             return go;
         }
 
-        // Every field below the engine's own base classes is copied; references into the cloned hierarchy
-        // point at the clone, lists, arrays and [Serializable] class instances are copied too.
+        // Every field below the engine's own base classes but delegates and events is copied; references into the
+        // cloned hierarchy point at the clone, lists, arrays and [Serializable] class instances are copied too.
         static void CopyFields(Component source, Component target, Dictionary<object, object> map)
         {
             if (source is Behaviour b) ((Behaviour)target).enabledValue = b.enabledValue;
             for (Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(target, Remap(f.GetValue(source), map));
+                    if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(target, Remap(f.GetValue(source), map));
         }
 
         static object Remap(object value, Dictionary<object, object> map)

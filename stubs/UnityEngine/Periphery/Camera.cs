@@ -57,6 +57,20 @@ namespace UnityEngine
             return new Vector3(Screen.width / 2f + (position.x - c.x) * scale, half + (position.y - c.y) * scale, z);
         }
 
+        // The object under a screen point: the cameras are asked from the last made (drawn on top) to the first, and
+        // the first that sees a 2D collider at the point, else a 3D collider on its ray, gives it.
+        internal static GameObject ObjectUnder(Vector3 screen, Camera[] cameras)
+        {
+            if (screen.x < 0f || screen.y < 0f || screen.x > Screen.width || screen.y > Screen.height) return null;
+            for (int i = cameras.Length - 1; i >= 0; i--)
+            {
+                var hit2d = Physics2D.OverlapPoint(cameras[i].ScreenToWorldPoint(screen));
+                if (hit2d != null) return hit2d.gameObject;
+                if (Physics.Raycast(cameras[i].ScreenPointToRay(screen), out var hit)) return hit.collider.gameObject;
+            }
+            return null;
+        }
+
         // Orthographic: from the screen point on the camera plane along the camera's forward;
         // perspective: from the camera through the screen point.
         public Ray ScreenPointToRay(Vector3 position)
