@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIAnchor, UICamera, UIRoot, UIGrid and NGUITools.AddChild: objects placed and cameras found; nothing is drawn.
+// Stand-in for NGUI's UIAnchor, UICamera, UIRoot, UIGrid and NGUITools.AddChild: objects placed, cameras found, touches delivered; nothing is drawn.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
