@@ -116,19 +116,19 @@ public class DragMoveObject : MonoBehaviour {
             float halfColliderHeight = coll.bounds.size.y / 2;
             Vector3 position = self.position;
             // 範囲外にいる場合
-            if (self.localPosition.x + halfColliderWidth > rage.bounds.max.x) {
+            if (position.x + halfColliderWidth > rage.bounds.max.x) {
                 // Each axis corrects only one side. For example, with a half width of 1 and a rage
                 // max x of 5, a right edge past 5 puts x at 4.
                 position.x = rage.bounds.max.x - halfColliderWidth;
             }
-            else if (self.localPosition.x - halfColliderWidth < rage.bounds.min.x) {
+            else if (position.x - halfColliderWidth < rage.bounds.min.x) {
                 position.x = rage.bounds.min.x + halfColliderWidth;
             }
 
-            if (self.localPosition.y + halfColliderHeight > rage.bounds.max.y) {
+            if (position.y + halfColliderHeight > rage.bounds.max.y) {
                 position.y = rage.bounds.max.y - halfColliderHeight;
             }
-            else if (self.localPosition.y - halfColliderHeight < rage.bounds.min.y) {
+            else if (position.y - halfColliderHeight < rage.bounds.min.y) {
                 position.y = rage.bounds.min.y + halfColliderHeight;
             }
 

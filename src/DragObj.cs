@@ -28,7 +28,7 @@ public class DragObj : MonoBehaviour
     private void OnMouseDrag()
     {
         Vector3 v = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenpoint.z);
-        Vector3 pos = Camera.main.ScreenToWorldPoint(v)+offset;
+        Vector3 pos = this.viewcamera.ScreenToWorldPoint(v)+offset;
         this.transform.position = pos;
     }
 

@@ -7,7 +7,7 @@ public class FlickTest : MonoBehaviour
     [SerializeField]
     Transform test;
     bool isdown, isrelease, isflick;
-    float interval = Time.deltaTime * 10f;
+    float interval;
     float starttime;
     Transform self;
     Vector3 tappoint, flickdir;
@@ -16,6 +16,7 @@ public class FlickTest : MonoBehaviour
     void Awake()
     {
         self = transform;
+        interval = Time.deltaTime * 10f;
     }
     void Update()
     {
@@ -44,6 +45,7 @@ public class FlickTest : MonoBehaviour
             return;
         }
         isrelease = true;
+        isdown = false;
         Singleton<BaseGameManager>.Instance.GetInputEvent.InputUpdate();
         Vector3 dir = (InputEventTrigger.BgTapPoint - tappoint).normalized;
         float up = Vector3.Dot(dir, Vector3.up);
@@ -87,6 +89,7 @@ public class FlickTest : MonoBehaviour
             diff = Time.realtimeSinceStartup - movestarttime;
             yield return null;
         }
+        isflick = false;
         yield return null;
     }
 }

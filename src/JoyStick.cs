@@ -84,7 +84,7 @@ public class JoyStick : MonoBehaviour {
   {
     IsActive = true;
     StickBgPos = ui_camera.ScreenToWorldPoint(Input.mousePosition);
-    StickPos = Vector3.zero;
+    StickLocalPos = Vector3.zero;
   }
   public void Hide()
   {

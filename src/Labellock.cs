@@ -43,7 +43,7 @@ public class Labellock : MonoBehaviour
         if (SingletonMonoBehaviour<AudioController>.Instance != null) AudioController.Play("btn");
 
         int index = -1;
-        int.TryParse(objname, out index);
+        if (!int.TryParse(objname, out index)) index = -1;
         if (index == -1) return;
 
         pushkeys[index] = pushkeys[index] >= labelsprites.Count - 1 ? 0 : pushkeys[index] + 1;

@@ -103,8 +103,8 @@ public class ObjctExchange : MonoBehaviour
 
         while (diff <= interval)
         {
-            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(target,
-                exchangeobjs[tapindex].LocalPosition, (diff / interval));
+            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(exchangeobjs[tapindex].LocalPosition,
+                target, (diff / interval));
 
             yield return null;
 
@@ -133,8 +133,8 @@ public class ObjctExchange : MonoBehaviour
 
         while (diff <= interval)
         {
-            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(target,
-                exchangeobjs[tapindex].LocalPosition, (diff / interval));
+            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(exchangeobjs[tapindex].LocalPosition,
+                target, (diff / interval));
 
             yield return null;
 

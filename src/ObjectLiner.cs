@@ -104,6 +104,7 @@ public class ObjectLiner : MonoBehaviour
                 completed_event.StartEvent();
             }
             enabled = false;
+            return;
         }
 
         if (type == AnimationTyoe.Constant)

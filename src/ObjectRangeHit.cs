@@ -48,7 +48,7 @@ public class ObjectRangeHit : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < ranges.Count; i++)
+        for (int i = 0; i < objects.Count; i++)
         {
             rangeindexs.Add(-1); // マイナス値はどのオブジェクトともこのスクリプトから乗っていないとの意味
         }

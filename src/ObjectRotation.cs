@@ -28,7 +28,7 @@ public class ObjectRotation : MonoBehaviour
         for (int i = 0; i < roteobjs.Count; i++)
         {
             // 今の回転結果を0~7に置き換えて初期の値として設定している
-            int tmp = (int)roteobjs[i].LocalRotation.eulerAngles.z / (360 / rate);
+            int tmp = (rate - (int)roteobjs[i].LocalRotation.eulerAngles.z / (360 / rate)) % rate;
             counts.Add(tmp);
         }
     }

@@ -47,8 +47,8 @@ namespace Game.Tests
                 var area = StageScenes.Add<SpriteRenderer>(StageScenes.Go("area", box.transform, 0, 0, 1));
                 area.sprite = Sprite.Create("area", 6, 4);
                 orh = StageScenes.Make<ObjectRangeHit>("rangehit", box.transform, "rangesprite", area, "objpareent", box.transform, "rangeparent", ranges.transform);
-                a = new[] { s.UpObj(box, "a0", -2, 0), s.UpObj(box, "a1", -2, 1.5f) };
-                for (int i = 0; i < 2; i++)
+                a = new[] { s.UpObj(box, "a0", -2, 0), s.UpObj(box, "a1", -2, 1.5f), s.UpObj(box, "a2", -2, -1.5f) };  // more pieces than slots
+                for (int i = 0; i < a.Length; i++)
                 {
                     int k = i;
                     StageScenes.Add<TweenPosition>(a[i].gameObject).enabled = false;
@@ -71,6 +71,12 @@ namespace Game.Tests
             Input.SetTouches();
             UnityHost.Step();
             Assert.Same(r[0], a[0].Parent);
+            Finger(s.UpCam, 98, -1.5f, TouchPhase.Began);
+            for (float k = 1; k <= 12; k++) Finger(s.UpCam, 98 + 4.5f * k / 12, 1.5f * k / 12 - 1.5f, TouchPhase.Moved);
+            Finger(s.UpCam, 102.5f, 0, TouchPhase.Ended);
+            Input.SetTouches();
+            UnityHost.Step();
+            Assert.Same(r[1], a[2].Parent);
             orh.OnOK();
 
             orh.Reset();
@@ -79,7 +85,7 @@ namespace Game.Tests
             Assert.False(s.Up.IsCollLock);
             Assert.True((a[0].LocalPosition - new Vector3(-2, 0, -1)).magnitude < 1e-4);
             orh.OnOK();
-            Assert.Equal(new[] { "0,-1", "-1,-1" }, got);
+            Assert.Equal(new[] { "0,-1,1", "-1,-1,-1" }, got);
         }
 
         [Fact]
@@ -92,10 +98,12 @@ namespace Game.Tests
                 var rage = Piece.Make<BoxCollider2D>("rage");
                 rage.size = new Vector2(4, 4);
                 rage.transform.position = new Vector3(0, 0, 1);   // behind the piece
-                dm = Piece.Make<DragMoveObject>("piece", null, typeof(BoxCollider2D));
+                dm = Piece.At<DragMoveObject>("piece", 2, 0, Piece.At<Transform>("shelf", -2, 0).transform, typeof(BoxCollider2D)); // at 0 in the world
                 StageScenes.Set(dm, "viewcamera", cam, "self", dm.transform, "coll", dm.GetComponent<BoxCollider2D>(), "rage", rage);
-                dobj = Piece.At<DragObj>("dragobj", 3, 3, null, typeof(BoxCollider2D));
-                StageScenes.Set(dobj, "viewcamera", cam, "cache", dobj.transform);
+                dobj = Piece.At<DragObj>("dragobj", 3, 23, null, typeof(BoxCollider2D));
+                var up = Cam();                                   // not the main camera: it sees y 20 where the main sees 0
+                up.transform.position = new Vector3(0, 20, -10);
+                StageScenes.Set(dobj, "viewcamera", up, "cache", dobj.transform);
             });
             bool allow = false; DragMoveObject dropped = null;
             dm.OnMouseDonwEvent += () => allow;
@@ -116,12 +124,12 @@ namespace Game.Tests
             Mouse(5.2f, 0, false);
             Assert.Same(dm, dropped);
             dm.PositionInit();
-            Assert.Equal(Vector3.zero, dm.LocalPosition);
+            Assert.Equal(new Vector3(2, 0, 0), dm.LocalPosition);
 
             Mouse(3.4f, 3, true);
             Mouse(1, 1, true);
             Assert.Equal(0.6f, dobj.transform.position.x, 3);
-            Assert.Equal(1f, dobj.transform.position.y, 3);
+            Assert.Equal(21f, dobj.transform.position.y, 3);
         }
 
         [Fact]
@@ -200,6 +208,11 @@ namespace Game.Tests
             UnityHost.Run(1.2f);
             Assert.Equal(2f, mover.position.x, 1);
             Assert.Equal(2f, mover.position.y, 3);
+            Finger(s.BgCam, 0.5f, 0, TouchPhase.Began);           // a second flick, back to the left
+            Finger(s.BgCam, -0.5f, 0.1f, TouchPhase.Ended);
+            Input.SetTouches();
+            UnityHost.Run(1.2f);
+            Assert.Equal(0f, mover.position.x, 1);
         }
 
         [Fact]

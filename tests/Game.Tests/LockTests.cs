@@ -345,7 +345,8 @@ namespace Game.Tests
             {
                 or = Piece.Make<ObjectRotation>("objectrotation");
                 var parent = Piece.Make<Transform>("tiles", or.transform);
-                t = new[] { Piece.Bg("t0", parent), Piece.Bg("t1", parent) };
+                t = new[] { Piece.Bg("t0", parent), Piece.Bg("t1", parent), Piece.Bg("t2", parent) };
+                t[2].LocalRotation = Quaternion.Euler(0, 0, 90);   // placed turned: three quarter turns on
                 UnityHost.SetField(or, "rotationobj", parent);
                 UnityHost.SetField(or, "rate", 4);
             });
@@ -357,7 +358,10 @@ namespace Game.Tests
             UnityHost.Run(0.3f);
             Assert.Equal(270f, Piece.Z(t[1]), 2);
             Assert.True(t[1].IsColl);
-            Assert.Equal(new[] { "0,1" }, got);
+            or.OnObjTap(2);
+            UnityHost.Run(0.3f);
+            Assert.Equal(0f, Piece.Z(t[2]), 2);
+            Assert.Equal(new[] { "0,1,3", "0,1,0" }, got);
         }
 
         [Fact]
@@ -384,7 +388,9 @@ namespace Game.Tests
             UnityHost.Run(0.2f);
             Assert.Equal(180f, Piece.Z(h[2]), 2);
             Assert.Equal(3f, Piece.Z(h[1]), 2);  // the minute hand follows the seconds
-            Assert.Equal(new[] { "1,0,0", "1,59,0", "1,59,30" }, got);
+            ch.OnSecondTap(29);
+            UnityHost.Run(0.2f);
+            Assert.Equal(new[] { "1,0,0", "1,59,0", "1,59,30", "1,59,59" }, got);
         }
 
         [Fact]
