@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -136,9 +137,9 @@ namespace EscapeSystem
 		public static void SetVector3(string filename, string key, Vector3 value)
 		{
 			StringBuilder vectorSb = new StringBuilder();
-			vectorSb.Append("(").Append(value.x);
-			vectorSb.Append(", ").Append(value.y);
-			vectorSb.Append(", ").Append(value.z).Append(")");
+			vectorSb.Append("(").Append(value.x.ToString(CultureInfo.InvariantCulture));
+			vectorSb.Append(", ").Append(value.y.ToString(CultureInfo.InvariantCulture));
+			vectorSb.Append(", ").Append(value.z.ToString(CultureInfo.InvariantCulture)).Append(")");
 			
 			DataUpdate(filename, key, vectorSb.ToString());
 		}
@@ -175,23 +176,23 @@ namespace EscapeSystem
 			//position
 			Vector3 pos = value.localPosition;
 			StringBuilder posSb = new StringBuilder();
-			posSb.Append("(").Append(pos.x);
-			posSb.Append(", ").Append(pos.y);
-			posSb.Append(", ").Append(pos.z).Append(")");
+			posSb.Append("(").Append(pos.x.ToString(CultureInfo.InvariantCulture));
+			posSb.Append(", ").Append(pos.y.ToString(CultureInfo.InvariantCulture));
+			posSb.Append(", ").Append(pos.z.ToString(CultureInfo.InvariantCulture)).Append(")");
 
 			//scale
 			Vector3 scale = value.localScale;
 			StringBuilder scaleSb = new StringBuilder();
-			scaleSb.Append("(").Append(scale.x);
-			scaleSb.Append(", ").Append(scale.y);
-			scaleSb.Append(", ").Append(scale.z).Append(")");
+			scaleSb.Append("(").Append(scale.x.ToString(CultureInfo.InvariantCulture));
+			scaleSb.Append(", ").Append(scale.y.ToString(CultureInfo.InvariantCulture));
+			scaleSb.Append(", ").Append(scale.z.ToString(CultureInfo.InvariantCulture)).Append(")");
 			
 			//rotation
 			Vector3 rotate = value.localRotation.eulerAngles;
 			StringBuilder roteSb = new StringBuilder();
-			roteSb.Append("(").Append(rotate.x);
-			roteSb.Append(", ").Append(rotate.y);
-			roteSb.Append(", ").Append(rotate.z).Append(")");
+			roteSb.Append("(").Append(rotate.x.ToString(CultureInfo.InvariantCulture));
+			roteSb.Append(", ").Append(rotate.y.ToString(CultureInfo.InvariantCulture));
+			roteSb.Append(", ").Append(rotate.z.ToString(CultureInfo.InvariantCulture)).Append(")");
 			//回転と拡大が入れ替わっている
 			StringBuilder transformSb = new StringBuilder();
 			transformSb.Append(posSb.ToString()).Append("+");
@@ -365,9 +366,9 @@ namespace EscapeSystem
 					float x = -1f;
 					float y = -1f;
 					float z = -1f;
-					float.TryParse(vectors[0], out x);
-					float.TryParse(vectors[1], out y);
-					float.TryParse(vectors[2], out z);
+					float.TryParse(vectors[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+					float.TryParse(vectors[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+					float.TryParse(vectors[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
 
 					ret = new Vector3(x,y,z);
 				}
@@ -397,9 +398,9 @@ namespace EscapeSystem
 			if (savedatas.ContainsKey(filename) && savedatas[filename].ContainsKey(key))
 			{
 				string[] vectors = MyExtention.MultipleReplace(savedatas[filename][key].ToString(),string.Empty, "(", ")", " ").Split(',');
-                float.TryParse(vectors[0], out ret.x);
-                float.TryParse(vectors[1], out ret.y);
-                float.TryParse(vectors[2], out ret.z);
+                float.TryParse(vectors[0], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.x);
+                float.TryParse(vectors[1], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.y);
+                float.TryParse(vectors[2], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.z);
 			}
 			return ret;
 		}
@@ -431,10 +432,10 @@ namespace EscapeSystem
 			if (savedatas.ContainsKey(filename) && savedatas[filename].ContainsKey(key))
 			{
 				string[] rgba = MyExtention.MultipleReplace(savedatas[filename][key].ToString(),string.Empty, "(", ")", " ").Split(',');
-				float.TryParse(rgba[0], out ret.r);
-				float.TryParse(rgba[1], out ret.g);
-				float.TryParse(rgba[2], out ret.b);
-				float.TryParse(rgba[3], out ret.a);
+				float.TryParse(rgba[0], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.r);
+				float.TryParse(rgba[1], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.g);
+				float.TryParse(rgba[2], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.b);
+				float.TryParse(rgba[3], NumberStyles.Float, CultureInfo.InvariantCulture, out ret.a);
 			}
 			return ret;
 		}
@@ -497,13 +498,14 @@ namespace EscapeSystem
 			return Delete(SceneMerge.GetActiveSceneName(), key);
 		}
 		/// <summary>
-		/// Removes only the in-memory entry and does not mark the file, so the key stays in the
-		/// .sav file until some other change to that file is flushed.
+		/// Removes the in-memory entry and marks the file, so the next Flush drops the key from
+		/// the .sav file.
 		/// </summary>
 		public static bool Delete(string filename, string key)
 		{
 			if (savedatas.ContainsKey(filename) && savedatas[filename].ContainsKey(key))
 			{
+				UpdateFile(filename);
 				return savedatas[filename].Remove(key);
 			}
 			else
@@ -612,7 +614,8 @@ namespace EscapeSystem
 		/// <summary>
 		/// Replaces all in-memory data with the folder's contents. Each line is split on '→' into
 		/// key and value, the value is kept as a string, and a repeated key keeps its first value.
-		/// A line without '→' throws IndexOutOfRangeException.
+		/// A line without '→' continues the value of the line before it (a value holding a line
+		/// break).
 		/// </summary>
 		private static void ReadFile()
 		{
@@ -626,11 +629,19 @@ namespace EscapeSystem
 				{
 					string[] strAry = File.ReadAllLines(path, enc_utf8);
 					Dictionary<string, object> data = new Dictionary<string, object>();
+					string lastkey = null;
 					for (int n = 0; n < strAry.Length; n++)
 					{
 						string[] retries = strAry[n].Split('→');
+						if (retries.Length < 2)
+						{
+							// 改行を含む値の続きの行
+							if (lastkey != null) data[lastkey] += "\n" + strAry[n];
+							continue;
+						}
 						string retrieveKey = retries[0];
 						string retrieveValue = retries[1].ToString();
+						lastkey = data.ContainsKey(retrieveKey) ? null : retrieveKey;
 						if(!data.ContainsKey(retrieveKey))
 						{
 							data.Add(retrieveKey, retrieveValue);

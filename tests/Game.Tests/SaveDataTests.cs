@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using EscapeSystem;
@@ -58,10 +59,17 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1, 2, 0), door.transform.localPosition);
             Assert.Equal(Color.green, door.color);
 
+            // A device with decimal commas: vectors and colours still read back.
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
             SaveDataUtility.SetBool("flag", true);
             SaveDataUtility.SetInt("count", 3);
             SaveDataUtility.SetFloat("speed", 1.5f);
             SaveDataUtility.SetString("name", "key");
+            SaveDataUtility.SetString("note", "two\nlines");
             SaveDataUtility.SetVector3("point", new Vector3(1, 2.5f, 0));
             SaveDataUtility.SetColor("tint", Color.red);
             SaveDataUtility.SetInt("Stage01", "other", 7);
@@ -86,12 +94,17 @@ namespace Game.Tests
             Assert.Equal(3, SaveDataUtility.GetInt("count"));
             Assert.Equal(1.5f, SaveDataUtility.GetFloat("speed"));
             Assert.Equal("key", SaveDataUtility.GetString("name", null));
+            Assert.Equal("two\nlines", SaveDataUtility.GetString("note", null));
             Assert.Equal(new Vector3(1, 2.5f, 0), SaveDataUtility.GetVector3("point"));
             Assert.Equal(Color.red, SaveDataUtility.GetColor("tint"));
             Assert.Equal(7, SaveDataUtility.GetInt("Stage01", "other"));
             Assert.True(SaveDataUtility.GetBool(false, "flag", "door_enable"));
             Assert.False(SaveDataUtility.GetBool(true, "flag", "door_enable"));
+            CultureInfo.CurrentCulture = culture;
+            SaveDataUtility.Flush();
             Assert.True(SaveDataUtility.Delete("count"));
+            SaveDataUtility.Flush(); // the deleted key leaves the file
+            Assert.DoesNotContain("count→", File.ReadAllText(Path.Combine(folder, "Stage03.sav")));
             Assert.Equal(-1, SaveDataUtility.GetInt("count", -1));
 
             saved.DataInit();
@@ -107,6 +120,7 @@ namespace Game.Tests
             Assert.False(SaveDataUtility.HasKey("flag"));
             Assert.Equal(7, SaveDataUtility.GetInt("Stage01", "other"));
 
+            SaveDataUtility.SetInt("count", 1);
             SaveDataUtility.InitData();
             SaveDataUtility.Flush();
             Assert.Empty(SaveDataUtility.GetFileNames());
