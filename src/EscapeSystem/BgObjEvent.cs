@@ -583,7 +583,10 @@ namespace EscapeSystem
 
 		public void Clean()
 		{
-			GetSpriteRenderer.material = null;
+			if (this.GetSpriteRenderer != null)
+			{
+				this.GetSpriteRenderer.material = null;
+			}
 		}
 
 		/// <summary>

@@ -427,12 +427,13 @@ namespace EscapeSystem
                     continue;
                 }
                 
-                var isactive = false;
+                var isactive = true;
 
                 if (!string.IsNullOrEmpty(locationkey)) // 空じゃなかったら(MapEvent参照)
                 {
-                    // A group is shown only when both Location and Tag match; every other group in
-                    // the list is deactivated, not only those in the same location.
+                    // A group is shown only when both Location and Tag match (the Tag alone for an
+                    // empty key); every other group in the list is deactivated, not only those in
+                    // the same location.
                     isactive = this.bggroups[i].Location == locationkey;
                 }
 
@@ -570,7 +571,7 @@ namespace EscapeSystem
         public void BgUpHide(string stagetag)
         {
             this.NowBgUp = null;
-            this.ActiveBg("アップ", stagetag, false, true);
+            this.LocationHide("アップ", stagetag);
         }
 
         /// <summary>
@@ -686,7 +687,7 @@ namespace EscapeSystem
                         }
                         else
                         {
-                            return null;
+                            continue;
                         }
                     }
                 }

@@ -39,7 +39,7 @@ namespace EscapeSystem {
             string key = subkey;
             if(index > 0) {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(subkey).Append("_").Append(stageid.ToString("d2"));
+                sb.Append(subkey).Append("_").Append(index.ToString("d2"));
                 key = sb.ToString();
             }
             string value = "None";
@@ -92,7 +92,7 @@ namespace EscapeSystem {
         protected virtual void DataDeserialize(string dldata) {
             string[] records = dldata.Split(splittags.ToArray(), System.StringSplitOptions.None);
             for(int i = 0; i < records.Length; i++) {
-                if(records[i][0] == '/' && records[i][1] == '/') {
+                if(string.IsNullOrWhiteSpace(records[i]) || records[i].StartsWith("//")) {
                     continue;
                 }
                 StringBuilder sb = new StringBuilder();
@@ -127,7 +127,7 @@ namespace EscapeSystem {
         private void Hina_DataDeserialize(string dldata) {
             string[] records = dldata.Split(splittags.ToArray(), System.StringSplitOptions.None);
             for(int i = 0; i < records.Length; i++) {
-                if(records[i][0] == '/' && records[i][1] == '/') {
+                if(string.IsNullOrWhiteSpace(records[i]) || records[i].StartsWith("//")) {
                     continue;
                 }
                 string key      = "None";

@@ -208,6 +208,13 @@ namespace EscapeSystem {
                     }
                     cacheinfo = ItemCahce();
                 }
+                else if(itemget_type == ItemGetType.LEFT) {
+                    //왼쪽으로 저장.
+                    cacheinfo = ItemCahce();
+                    if(nonitems.Count > 0) {
+                        itemboxs[0].SetItem(itemname, upobjtag, getsound);
+                    }
+                }
                 else if(itemget_type == ItemGetType.FIXED) {
                     //고정.
                     cacheinfo = ItemCahce();
@@ -450,7 +457,7 @@ namespace EscapeSystem {
             get {
                 bool isempty = true;
                 for(int i = 0; i < itemboxs.Count; i++) {
-                    isempty &= itemboxs[i].IsItem;
+                    isempty &= !itemboxs[i].IsItem;
                 }
                 return isempty;
             }

@@ -108,7 +108,7 @@ namespace EscapeSystem
                 if (render == null) {
                     render = CacheGameObject.GetComponent<Renderer>();
                 }
-                return render.enabled;
+                return render != null && render.enabled;
             }
             set {
                 if (render == null) {
@@ -360,7 +360,7 @@ namespace EscapeSystem
         {
             if (anima != null)
             {
-                anima.Play(animaname, 0, 0f);
+                anima.Play(animaname, layer, 0f);
             }
         }
 

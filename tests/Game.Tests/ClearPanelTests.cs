@@ -36,6 +36,7 @@ namespace Game.Tests
             var s = StageScenes.Register("Stage01", typeof(Stage01), sc =>
             {
                 room = sc.Room("さくらの部屋", "さくらの部屋", true);
+                room.EventList.Add(StageScenes.Add<BgObjEvent>(StageScenes.Go("Box3D", room.transform), "eventtag", "box3d")); // no sprite
                 sc.Room("アップ", "さくらの部屋の窓(イベント)");
                 sc.Room("アップ", "メモ");
                 var fader = StageScenes.Make<SpriteGroupTweenAlpha>("Fader", sc.Manager.transform);

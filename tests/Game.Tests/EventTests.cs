@@ -32,11 +32,14 @@ namespace Game.Tests
             var anima = door.GetComponent<Animator>();
 
             // The half-open door shakes on a tap; its collider is back when the shake's clip ends.
-            door.SetHalfOpen(null);
+            bool halfopen = false;
+            door.SetHalfOpen(() => halfopen = true);
             Assert.Equal("半開き", anima.CurrentState);
             door.HalfOpenWait();
             Assert.Equal("半開き", anima.CurrentState);
+            Assert.False(halfopen);
             UnityHost.SendMessage(door.gameObject, "HalfOpenFinish");
+            Assert.True(halfopen);
             door.HalfOpenWait();
             Assert.Equal("半開き(待機)", anima.CurrentState);
             door.OnTap();

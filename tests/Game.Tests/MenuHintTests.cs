@@ -106,7 +106,7 @@ namespace Game.Tests
             var folder = Path.Combine(Dir, "server", "hint");
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "hint1.txt"), "//stage 1[split]hint_01＝窓を0x0A見よう");
-            File.WriteAllText(Path.Combine(folder, "hint2.txt"), "hint_01＝机の引き出し");
+            File.WriteAllText(Path.Combine(folder, "hint2.txt"), "[split]hint_01＝机の引き出し[split]\n");
             File.WriteAllText(Path.Combine(folder, "answer.txt"), "answer_01＝1234");
             var server = new GameServer.GameServerStub();
             server.Start(Path.Combine(Dir, "server"));

@@ -154,6 +154,9 @@ namespace Game.Tests
             Assert.False(hall.IsActive);
             Assert.Equal("さくらの部屋", s.Topbar.BgTagLabel);
             Assert.False(s.Back.IsActive);
+
+            s.Bg.ActiveStage("廊下_南"); // by its tag alone
+            Assert.True(hall.IsActive && !start.IsActive);
         }
 
         [Fact]
@@ -167,6 +170,7 @@ namespace Game.Tests
                 {
                     ups[t] = st.Room("アップ", t);
                     StageScenes.Wire(ups[t], "showevent", () => shown.Add(t));
+                    StageScenes.Wire(ups[t], "hideevent", () => shown.Add("-" + t));
                 }
             });
             var m = s.Manager;
@@ -195,6 +199,13 @@ namespace Game.Tests
             m.AllBgUpClose();
             s.Behavior.OnBgUpShow("C");
             Assert.Equal("0", Back());
+
+            // BgObjManager.BgUpHide runs the hide event and leaves no close-up current
+            s.Bg.BgUpShow("A");
+            shown.Clear();
+            s.Bg.BgUpHide("A");
+            Assert.Equal(new[] { "-A" }, shown);
+            Assert.True(!ups["A"].IsActive && s.Bg.NowBgUp == null && s.Bg.GetBgShowTag == "");
         }
 
         [Fact]
@@ -261,6 +272,7 @@ namespace Game.Tests
             var items = s.Items;
             var box = s.ItemBoxes;
             string Tags() => string.Join(",", box.Take(3).Select(b => b.ItemUpobjTag));
+            Assert.True(items.IsItemEmpty);
 
             items.ItemGet("item_a", "A");
             items.ItemGet("item_b", "B");
@@ -301,6 +313,12 @@ namespace Game.Tests
             items.ItemGet("item_a", "A");
             items.ItemUsed("AB"); // the rest move up
             Assert.Equal("A,,", Tags());
+            Assert.False(items.IsItemEmpty);
+
+            // the left get style: a new item comes in at the left
+            UnityHost.SetField(items, "itemget_type", "LEFT");
+            items.ItemGet("item_b", "B");
+            Assert.Equal("B,A,", Tags());
         }
 
         [Fact]
@@ -374,6 +392,7 @@ namespace Game.Tests
             s.Manager.AllBgUpClose();
             lamp.OnItemUpShow("人形");
             Assert.Equal("人形", s.Up.GetUpObjTag);
+            Assert.False(doll.IsRender); // it has no renderer
 
             var anim = lamp.GetComponent<Animator>();
             lamp.AnimaPlay("on");

@@ -25,6 +25,7 @@ namespace EscapeSystem.ObjReference
 
         private BaseGameManager manager;
         private bool ishalfopen;
+        private System.Action halfopenfinished;
         private float fadetime;
         private bool clearanima;
 
@@ -153,6 +154,7 @@ namespace EscapeSystem.ObjReference
         /// </summary>
         public void SetHalfOpen(System.Action finished)
         {
+            halfopenfinished = finished;
             AnimationPlay("半開き");
         }
 
@@ -175,6 +177,10 @@ namespace EscapeSystem.ObjReference
         private void HalfOpenFinish()
         {
             ishalfopen = true;
+            if (halfopenfinished != null)
+            {
+                halfopenfinished();
+            }
         }
 
 
