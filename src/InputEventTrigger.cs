@@ -276,7 +276,7 @@ public class InputEventTrigger : MonoBehaviour
             {
                 if (touch.phase == TouchPhase.Began)
                 {
-                    ButtonDown(hit.transform, touch.position);
+                    ButtonDown(hit.transform, point);
                 }
                 else if (touch.phase == TouchPhase.Moved)
                 {
@@ -284,7 +284,7 @@ public class InputEventTrigger : MonoBehaviour
                 }
                 else if (touch.phase == TouchPhase.Ended)
                 {
-                    ButtonUp(hit.transform, touch.position);
+                    ButtonUp(hit.transform, point);
                 }
                 else if (touch.phase == TouchPhase.Stationary)
                 {
@@ -383,6 +383,7 @@ public class InputEventTrigger : MonoBehaviour
         }
         TapEffect(TapEffectTiming.Release, touchpos);
 
+        isdrag = false;
         pre_dragevent = null;
         pre_downevent = null;
         var evn = other.gameObject.GetComponent<EscapeSystem.IObjEvent>();

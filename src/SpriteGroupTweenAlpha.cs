@@ -202,7 +202,7 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 	public void ResetParam()
 	{
 		isdelay = false;
-		isstarted = true;
+		isstarted = false;
 	}
 
 	/// <summary>

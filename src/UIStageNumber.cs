@@ -44,7 +44,7 @@ public class UIStageNumber : MonoBehaviour, UI.IUIObject
         }
         else if (labeltype == LabelType.USER)
         {
-            number_label.text = labels[stageno];
+            number_label.text = labels[stageno - 1];
         }
     }
 }

@@ -9,8 +9,8 @@ namespace StageExtension
     public static class ConsoleProDebugEx
     {
 
-        public static void Watch(object invalue) {
-            ConsoleProDebug.Watch(PropertyGet.GetPropertyName(()=>(invalue)),invalue.ToString());
+        public static void Watch<T>(Expression<System.Func<T>> invalue) {
+            ConsoleProDebug.Watch(PropertyGet.GetPropertyName(invalue),invalue.Compile()().ToString());
         }
     }
 }

@@ -86,6 +86,10 @@ namespace Game.Tests
             UnityHost.Run(1.1f);
             Assert.Equal(1f, r[1].color.a);
             Assert.Equal(2, finished);
+            fade.ResetParam();                   // the same fade again: the delay, then about half of it
+            fade.Play();
+            UnityHost.Run(1f);
+            Assert.InRange(r[1].color.a, 0.2f, 0.8f);
 
             UnityHost.SetField(ga, "alpha", 0.25f);  // as its animation moves the value
             UnityHost.SetField(gc, "color", Color.green);

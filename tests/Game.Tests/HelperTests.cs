@@ -44,6 +44,12 @@ namespace Game.Tests
             c.SetValue(0.5f);
             Near(new Color(0.5f, 0.5f, 0.5f), c);
 
+            // Watches are kept under the caller's names.
+            int apples = 3, pears = 5;
+            StageExtension.ConsoleProDebugEx.Watch(() => apples);
+            StageExtension.ConsoleProDebugEx.Watch(() => pears);
+            Assert.Equal(("3", "5"), (ConsoleProDebug.Watched["apples"], ConsoleProDebug.Watched["pears"]));
+
             UILabel label = null, copy = null, copybase = null;
             TextMesh meshfrom = null, meshto = null;
             var sprites = new List<UI2DSprite>();

@@ -370,7 +370,7 @@ namespace Game.Tests
                 user = Make<UIStageNumber>("user");
                 UnityHost.SetField(user, "labeltype", "USER");
                 UnityHost.SetField(user, "number_label", user.gameObject.AddComponent<UILabel>());
-                UnityHost.SetField(user, "labels", new[] { "", "一", "二", "三" });
+                UnityHost.SetField(user, "labels", new[] { "一", "二", "三" });
             });
             SceneManager.LoadScene("Stage03");
             UnityHost.Step();

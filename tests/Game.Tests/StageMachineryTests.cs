@@ -70,8 +70,10 @@ namespace Game.Tests
             var hits = new List<string>();
             BgObjEvent obj = null, bounce = null, under = null;
             UpObjEvent upobj = null;
+            ParticleSystem fx = null;
             var s = Ready((st, room) =>
             {
+                StageScenes.Set(st.Input, "tapeffectactive", InputEventTrigger.TapEffectActive.ON, "tapeffect", fx = StageScenes.Make<ParticleSystem>("TapFx", null));
                 obj = st.BgObj(room, "obj", -2, 0);
                 foreach (var e in new[] { "downevent", "upevent", "moveevent", "movedevent", "stayevent" })
                     StageScenes.Wire(obj, e, () => hits.Add(e));
@@ -86,6 +88,7 @@ namespace Game.Tests
 
             s.TapBg(obj);
             Assert.Equal(new[] { "downevent", "upevent" }, hits);
+            Assert.True(Vector3.Distance(new Vector3(-2, 0, -1), fx.transform.position) < 0.01f); // the tap effect sits on the touch
 
             // a drag: down, move, held still, off the object, released there
             hits.Clear();
@@ -99,6 +102,15 @@ namespace Game.Tests
             StageScenes.Finger(new Vector2(640, 360), TouchPhase.Ended);
             UnityHost.Step();
             Assert.Equal(new[] { "downevent", "moveevent", "stayevent", "movedevent" }, hits);
+
+            // a drag released on the object, then a new press held still: the press gets its stay
+            hits.Clear();
+            foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended, TouchPhase.Began, TouchPhase.Stationary, TouchPhase.Ended })
+            {
+                StageScenes.Finger(p, phase);
+                UnityHost.Step();
+            }
+            Assert.Equal(new[] { "downevent", "moveevent", "upevent", "downevent", "stayevent", "upevent" }, hits);
 
             // the press bounce: collider off and scaled until the tween is back
             hits.Clear();
