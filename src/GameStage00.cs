@@ -25,7 +25,7 @@ public class GameStage00 : BaseGameManager
         }
         else
         {
-            base.EscapeDoorOpen();
+            base.EscapeDoorOpen(isfirst);
         }
     }
 }

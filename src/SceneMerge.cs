@@ -55,9 +55,9 @@ public class SceneMerge : Singleton<SceneMerge>
     {
         var result = -1;
         string replacetext = GetActiveSceneName().Replace("Stage", string.Empty);
-        // Stage03 becomes "03" and parses to 3; a name without a number, such as Home, fails
-        // TryParse, which sets result to 0.
-        int.TryParse(replacetext, out result);
+        // Stage03 becomes "03" and parses to 3; a name without a number, such as Home, gives -1.
+        if (!int.TryParse(replacetext, out result))
+            result = -1;
         return result;
     }
 

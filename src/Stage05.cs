@@ -358,7 +358,7 @@ public class Stage05 : BaseGameManager
 
 	public void ArmoireWallText()
 	{
-		if (item.ash.IsColl)
+		if (!bg.wall_ash.enabled)
 		{
 			TextWindowShow_Common("ベタベタのパネル");
 		}

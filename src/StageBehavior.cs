@@ -555,7 +555,7 @@ public class StageBehavior : MonoBehaviour
         }
         else
         {
-            _st_cliptime = 0.5f;
+            _st_cliptime = waittime;
         }
         yield return CoroutineCommon.Wait(_st_cliptime);
     }

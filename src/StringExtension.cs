@@ -17,7 +17,7 @@ public static class StringExtension
             return ret;
         }
         else {
-            return ret;
+            return Color.white;
         }
     }
 

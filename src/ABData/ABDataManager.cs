@@ -75,7 +75,7 @@ namespace ABData
                 {
                     Debug.LogWarning("アセットバンドルタグ["+abtag+"]/ファイル名["+sprites[i].SpriteName+"]が読み込めませんでした！");
 
-                    yield break;
+                    continue;
                 }
                 yield return StartCoroutine(request);
 

@@ -13,6 +13,7 @@ namespace UI
     {
         void OnDestroy()
         {
+            AdInterstitial.OnMovieEvent -= MovieEvent;
             if (AdInterstitial.Instance != null && !IAPExtention.GetRemoveAdsFlug())
                 AdInterstitial.Instance.MovieDispose();
         }

@@ -216,6 +216,7 @@ namespace UI
             {
                 return;
             }
+            istap = true;
             Session.AllDelete();
 
             if (button.home != null)
@@ -230,6 +231,7 @@ namespace UI
             {
                 return;
             }
+            istap = true;
 
             if (button.stageselect!=null)
             {

@@ -841,7 +841,7 @@ namespace UI
 
     public void OnClose()
     {
-      if(!AudioController.IsPlaying( "get" ) || !AudioController.IsPlaying( "get" ))
+      if(!AudioController.IsPlaying( "get" ) || !AudioController.IsPlaying( "up" ))
       {
         AudioController.Play( "btn_close" );
       };
@@ -876,7 +876,7 @@ namespace UI
 
     public void OnGameOutClose()
     {
-      if(!AudioController.IsPlaying( "get" ) || !AudioController.IsPlaying( "get" ))
+      if(!AudioController.IsPlaying( "get" ) || !AudioController.IsPlaying( "up" ))
       {
         AudioController.Play( "btn_close" );
       };
