@@ -5,29 +5,28 @@ namespace EscapeSystem {
     public class FPSCheck : MonoBehaviour {
     
         [SerializeField] private UILabel label;
-        private int farencount;
+        private int framecount;
         private float prevtime;
 
         private void Start() {
-            farencount = 0 ;
+            framecount = 0 ;
             prevtime = 0;
         }
 
         private void Update() {
             //This method is called before any object is rendered on the screen every frame
-            farencount ++;
+            framecount ++;
             float timespan = Time.realtimeSinceStartup - prevtime;
             if(timespan>=0.5F)
             {            
                 label.text = GetFPS(timespan).ToString(".00");
-                farencount = 0;
+                framecount = 0;
                 prevtime=Time.realtimeSinceStartup;
             }
         }
 
         public float GetFPS(float time) {
-            float result = farencount / time;
-            return result;
+            return framecount / time;
         }
     }
 
