@@ -43,7 +43,7 @@ namespace EscapeSystem
                   GameObject go = EditorUtility.InstanceIDToObject(instanceID) as GameObject; 
                   if (go != null)
                   {
-                      CommonMethod method = (CommonMethod)go.GetComponent<CommonMethod>();
+                      CommonMethod method = go.GetComponent<CommonMethod>();
                       if (method != null)
                       {
                           method.EditorInit();
