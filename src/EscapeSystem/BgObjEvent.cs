@@ -539,12 +539,11 @@ namespace EscapeSystem
 					// Seconds since the press. For example, with interval 0.2, a frame 0.1 s in
 					// gives t = 0.5, halfway between initscale and tweenscale. Real time is used,
 					// so Time.timeScale has no effect on the tween.
-					float maxtime = Time.realtimeSinceStartup - starttime;
+					float elapsed = Time.realtimeSinceStartup - starttime;
 
-					if (maxtime <= interval)
+					if (elapsed <= interval)
 					{
-						var scalerslt = Vector3.Lerp(initscale, tweenscale, maxtime / interval);
-						this.LocalScale = scalerslt;
+						this.LocalScale = Vector3.Lerp(initscale, tweenscale, elapsed / interval);
 					}
 					else
 					{
@@ -562,12 +561,11 @@ namespace EscapeSystem
 				// with t near 0.
 				if (istween_end)
 				{
-					float maxtime = Time.realtimeSinceStartup - starttime;
+					float elapsed = Time.realtimeSinceStartup - starttime;
 
-					if (maxtime <= interval)
+					if (elapsed <= interval)
 					{
-						var scalerslt = Vector3.Lerp(tweenscale, initscale, maxtime / interval);
-						this.LocalScale = scalerslt;
+						this.LocalScale = Vector3.Lerp(tweenscale, initscale, elapsed / interval);
 					}
 					else
 					{
