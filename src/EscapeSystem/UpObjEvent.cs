@@ -244,8 +244,7 @@ namespace EscapeSystem
                     float diff = Time.realtimeSinceStartup - starttime;
                     if (diff <= interval)
                     {
-                        Vector3 lerpscale = Vector3.Lerp(initscale, tweenscale, diff / interval);
-                        LocalScale = lerpscale;
+                        LocalScale = Vector3.Lerp(initscale, tweenscale, diff / interval);
                     }
                     else
                     {
@@ -260,8 +259,7 @@ namespace EscapeSystem
                     float diff = Time.realtimeSinceStartup - starttime;
                     if (diff <= interval)
                     {
-                        Vector3 lerpscale = Vector3.Lerp(tweenscale, initscale, diff / interval);
-                        LocalScale = lerpscale;
+                        LocalScale = Vector3.Lerp(tweenscale, initscale, diff / interval);
                     }
                     else
                     {
