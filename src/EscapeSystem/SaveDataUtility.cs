@@ -632,15 +632,15 @@ namespace EscapeSystem
 					string lastkey = null;
 					for (int n = 0; n < strAry.Length; n++)
 					{
-						string[] retries = strAry[n].Split('→');
-						if (retries.Length < 2)
+						string[] keyvalue = strAry[n].Split('→');
+						if (keyvalue.Length < 2)
 						{
 							// 改行を含む値の続きの行
 							if (lastkey != null) data[lastkey] += "\n" + strAry[n];
 							continue;
 						}
-						string retrieveKey = retries[0];
-						string retrieveValue = retries[1].ToString();
+						string retrieveKey = keyvalue[0];
+						string retrieveValue = keyvalue[1];
 						lastkey = data.ContainsKey(retrieveKey) ? null : retrieveKey;
 						if(!data.ContainsKey(retrieveKey))
 						{
