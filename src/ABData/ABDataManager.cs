@@ -31,10 +31,10 @@ namespace ABData
         {
             if(isfind)
             {
-                var temp = this.transform.GetAllChildren<ABDataToSprite>(true);
-                temp.ForEach((temp2) => 
+                var children = this.transform.GetAllChildren<ABDataToSprite>(true);
+                children.ForEach((child) => 
                 {
-                    sprites.Add(temp2);
+                    sprites.Add(child);
                 });
             }
 
