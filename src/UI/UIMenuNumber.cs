@@ -12,15 +12,15 @@ namespace UI
         {
             string numstr = SceneMerge.GetActiveSceneID().ToString("d2");
 
-            int val1 = 0;
+            int onesdigit = 0;
 
-            int val2 = 0;
+            int tensdigit = 0;
 
-            int.TryParse(numstr[1].ToString(), out val1);
-            int.TryParse(numstr[0].ToString(), out val2);
+            int.TryParse(numstr[1].ToString(), out onesdigit);
+            int.TryParse(numstr[0].ToString(), out tensdigit);
 
-            stageids[0].spriteName = SpriteName(val1.ToString("d2"));
-            stageids[1].spriteName = SpriteName(val2.ToString("d2"));
+            stageids[0].spriteName = SpriteName(onesdigit.ToString("d2"));
+            stageids[1].spriteName = SpriteName(tensdigit.ToString("d2"));
         }
 
         string SpriteName(string spritename)
