@@ -96,10 +96,10 @@ namespace UI
             JoyStickInfo.position = mousePos;
 
             // 中心からの距離
-            float angle = Vector3.Distance( Vector3.zero,JoyStickInfo.localPosition);
+            float distance = Vector3.Distance( Vector3.zero,JoyStickInfo.localPosition);
 
             // 最大半径以上にならないように
-            if (angle > maxradius)
+            if (distance > maxradius)
             {
                 float rad = CalcRadian( Vector3.zero, JoyStickInfo.localPosition);
                 Vector3 pos =  Vector3.zero;
