@@ -124,8 +124,7 @@ namespace UI
             float dy = to.y - from.y;
  
             // 角度計算
-            float rad = Mathf.Atan2(dy, dx);
-            return rad;
+            return Mathf.Atan2(dy, dx);
         }
     }
 
