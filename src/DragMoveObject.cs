@@ -81,10 +81,10 @@ public class DragMoveObject : MonoBehaviour {
         // The object's own screen depth is reused so the pointer maps back onto the object's
         // plane.
         screen_point = viewcamera.WorldToScreenPoint(self.position);
-        Vector3 vector3_1 = viewcamera.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, screen_point.z));
+        Vector3 pointerWorld = viewcamera.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, screen_point.z));
         // Keeping this offset stops the object's centre from jumping to the pointer on the first
         // drag frame.
-        offset = self.position - vector3_1;
+        offset = self.position - pointerWorld;
     }
     private void OnMouseUp()
     {
@@ -104,13 +104,13 @@ public class DragMoveObject : MonoBehaviour {
             return;
         }
         Vector3 mousePosition = Input.mousePosition;
-        Vector3 vector3_1 = new Vector3(mousePosition.x, mousePosition.y, screen_point.z);
-        Vector3 vector3_2 = viewcamera.ScreenToWorldPoint(vector3_1);
-        vector3_2.x += offset.x;
-        vector3_2.y += offset.y;
+        Vector3 pointerScreen = new Vector3(mousePosition.x, mousePosition.y, screen_point.z);
+        Vector3 dragPosition = viewcamera.ScreenToWorldPoint(pointerScreen);
+        dragPosition.x += offset.x;
+        dragPosition.y += offset.y;
         // Only x and y follow the pointer; z stays as it was.
-        vector3_2.z = self.position.z;
-        self.position = vector3_2;
+        dragPosition.z = self.position.z;
+        self.position = dragPosition;
         if (limit_on) {
             float halfColliderWidth = coll.bounds.size.x / 2;
             float halfColliderHeight = coll.bounds.size.y / 2;
