@@ -100,9 +100,9 @@ public class DragRotation : MonoBehaviour {
 
 		float cur = discoffset + (dummyoffset - dummypointer.eulerAngles.z);
 
-		Vector3 a = disc.eulerAngles;
-		a.z = cur;
-		disc.eulerAngles = a;
+		Vector3 disceuler = disc.eulerAngles;
+		disceuler.z = cur;
+		disc.eulerAngles = disceuler;
 
 		// ここでポインターが当たってるか当たってないかをみる 
 		Vector3 target = objetype == ObjType.Up ? InputEventTrigger.UpTapPoint : InputEventTrigger.BgTapPoint;
