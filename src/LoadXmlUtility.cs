@@ -33,10 +33,10 @@ public class LoadXmlUtility
     {
         if (ischeck)
         {
-            System.DateTime datetime1 = System.DateTime.Now;
+            System.DateTime nowtime = System.DateTime.Now;
             string str = PlayerPrefs.GetString("getSettingXmlTime", "01/01/2000 00:00:00");
-            System.DateTime datetime2 = System.DateTime.Parse(str);
-            int result = System.DateTime.Compare(System.DateTime.Now.AddMinutes(-1), datetime2);
+            System.DateTime lasttime = System.DateTime.Parse(str);
+            int result = System.DateTime.Compare(System.DateTime.Now.AddMinutes(-1), lasttime);
             if (result < 0)
             {
                 XMLDebug.Log("LoadXml:dont update");
@@ -45,7 +45,7 @@ public class LoadXmlUtility
             else
             {
                 XMLDebug.Log("LoadXml:start update");
-                PlayerPrefs.SetString("getSettingXmlTime", datetime1.ToString());
+                PlayerPrefs.SetString("getSettingXmlTime", nowtime.ToString());
             }
         }
 
