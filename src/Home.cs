@@ -173,8 +173,7 @@ public class Home : MonoBehaviour
     public void OnOtherEscape()
     {
         isotherescape = true;
-        var url = string.Empty;
-        url = "https://escape-games.example/other";
+        var url = "https://escape-games.example/other";
         Application.OpenURL(url);
     }
 

@@ -55,8 +55,7 @@ public class LoadXmlUtility
             doc = new XmlDocument();
         }
 
-        var xmlurl = string.Empty;
-        xmlurl = "init_and.php";
+        var xmlurl = "init_and.php";
 
         string url = ServerExamination.BaseURL + xmlurl + "?version=" + "100";
         XMLDebug.Log("XMLFilePath------------>" + url);
