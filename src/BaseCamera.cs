@@ -56,8 +56,7 @@ public class BaseCamera : BaseObject {
 	}
 
 	public bool IsFxProUse() {
-        bool enable = false;
-        return enable; 
+        return false;
 	}
 
 	public void ImageEffectDisable() {

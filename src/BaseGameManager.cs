@@ -789,18 +789,15 @@ public class BaseGameManager : Singleton<BaseGameManager>
     }
     public bool IsBackHide(string stagetag)
     {
-        bool back = stagetag != "廊下_南" && stagetag != "広間" && stagetag != "庭" && stagetag != "廊下_北" && stagetag != "裏門";
-        return back;
+        return stagetag != "廊下_南" && stagetag != "広間" && stagetag != "庭" && stagetag != "廊下_北" && stagetag != "裏門";
     }
     public bool IsLeftArrowHide(string stagetag)
     {
-        bool left = true;
-        return left;
+        return true;
     }
     public bool IsRightArrowHide(string stagetag)
     {
-        bool left = true;
-        return left;
+        return true;
     }
     public void ArrowButtonSwitch()
     {
