@@ -94,7 +94,7 @@ public class Home : MonoBehaviour
         }
         else
         {
-            yield return CameraFade.Start(CameraFade.Mode.Out, 0.5f);
+            yield return CameraFade.Start(CameraFade.Mode.Out, Constans.FadeInterval);
 
             BlackBord.SetBool("transit_severcheck", true);
             // AD package
@@ -186,7 +186,7 @@ public class Home : MonoBehaviour
         AudioController.Play("get");
         AudioController.Play(isstart ? "btn_start_next" : "btn");
         CameraFade.IsFadeLock = true;
-        yield return CameraFade.Trans(0.5f, scenename);
+        yield return CameraFade.Trans(Constans.FadeInterval, scenename);
     }
 
     public void OnMail()

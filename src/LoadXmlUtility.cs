@@ -57,7 +57,7 @@ public class LoadXmlUtility
 
         var xmlurl = "init_and.php";
 
-        string url = ServerExamination.BaseURL + xmlurl + "?version=" + "100";
+        string url = ServerExamination.BaseURL + xmlurl + "?version=" + Constans.バージョン;
         XMLDebug.Log("XMLFilePath------------>" + url);
 
         //動的XMLファイルの読み込み
