@@ -325,7 +325,7 @@ namespace UI
 
             CameraFade.IsLoadingTextShow = true;
             CameraFade.IsFadeLock = true;
-            yield return CameraFade.Trans(0.5f, scenename);
+            yield return CameraFade.Trans(Constans.FadeInterval, scenename);
         }
 
     }
