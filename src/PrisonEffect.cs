@@ -15,13 +15,13 @@ public class PrisonEffect : MonoBehaviour
 
     public void Init()
     {
-        var tid = SceneMerge.GetActiveSceneID().ToString("d2");
-        var id1 = 0;
-        var id2 = 0;
-        int.TryParse(tid[1].ToString(), out id1);
-        int.TryParse(tid[0].ToString(), out id2);
-        stageid[0].sprite = numbers[id1];
-        stageid[1].sprite = numbers[id2];
+        var idtext = SceneMerge.GetActiveSceneID().ToString("d2");
+        var ones = 0;
+        var tens = 0;
+        int.TryParse(idtext[1].ToString(), out ones);
+        int.TryParse(idtext[0].ToString(), out tens);
+        stageid[0].sprite = numbers[ones];
+        stageid[1].sprite = numbers[tens];
     }
 
     public Coroutine AnimaEffect()
