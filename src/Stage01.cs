@@ -211,10 +211,10 @@ public class Stage01 : BaseGameManager
 
     public void OnBoxAndCloth()
     {
-        bool a = GetItem.SelectedItem == "箱" && StageTag == "風呂敷";
-        bool b = GetItem.SelectedItem == "風呂敷" && StageTag == "箱";
+        bool boxoncloth = GetItem.SelectedItem == "箱" && StageTag == "風呂敷";
+        bool clothonbox = GetItem.SelectedItem == "風呂敷" && StageTag == "箱";
 
-        if (a || b)
+        if (boxoncloth || clothonbox)
         {
             GetItem.ItemUsed("箱", "風呂敷");
             GetItem.ItemGet("item_1_wrapping_cloth_2", "箱(風呂敷)", true);
