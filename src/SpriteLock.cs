@@ -34,7 +34,7 @@ public class SpriteLock : MonoBehaviour
             if (buttons[i].name != "ok")
                 pushkeys.Add(0);
 
-            var render = (buttons[i] as ButtonSprite).GetComponent<SpriteRenderer>();
+            var render = buttons[i].GetComponent<SpriteRenderer>();
             if (render != null)
                 renders.Add(render);
         }
@@ -55,7 +55,7 @@ public class SpriteLock : MonoBehaviour
             OnSound();
 
         pushkeys[index] = pushkeys[index] >= sprites.Count - 1 ? 0 : pushkeys[index] + 1;
-        (buttons[index] as ButtonSprite).GetSprite = sprites[pushkeys[index]];
+        buttons[index].GetSprite = sprites[pushkeys[index]];
 
         if (OnCheck != null && inputtype == InputType.NONE)
             OnCheck(pushkeys);
