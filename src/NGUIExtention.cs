@@ -166,9 +166,7 @@ public static class NGUIExtention
     {
         var width = GetLocalRight( self ) - GetLocalLeft( self );
         var height = GetLocalTop( self ) - GetLocalBottom( self );
-        var rect = new Rect( GetLocalLeft( self ), GetLocalBottom( self ), width, height );
-
-        return rect;
+        return new Rect( GetLocalLeft( self ), GetLocalBottom( self ), width, height );
     }
 
     public static void WrapTextConvert( this UILabel label, string text )

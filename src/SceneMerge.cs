@@ -97,12 +97,10 @@ public class SceneMerge : Singleton<SceneMerge>
     {
         // Counts every entry, enabled or not, whose name contains Stage but not 00: Stage00,
         // Stage01, Stage02 and Home give 2.
-        var count = scenedata.SceneInfos.Count((stage) =>
+        return scenedata.SceneInfos.Count((stage) =>
         {
             return stage.name.Contains("Stage") && !stage.name.Contains("00");
         });
-
-        return count;
     }
 
     /// <summary>
