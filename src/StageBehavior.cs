@@ -348,9 +348,7 @@ public class StageBehavior : MonoBehaviour
     /// <param name="stagetag">Stagetag.</param>
     string GetLocationName(string stagetag)
     {
-        string name = stagetag;
-
-        return name;
+        return stagetag;
     }
 
     // スタートロケーションセット
