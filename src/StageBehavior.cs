@@ -511,20 +511,20 @@ public class StageBehavior : MonoBehaviour
     void BGMVolume()
     {
         string txt = GetBg.GetBgTag;
-        float f = 1f;
+        float volume = 1f;
 
         if (txt == "居間")
         {
-            f = 0.6f;
+            volume = 0.6f;
         }
         else if (txt == "トンネル")
         {
-            f = 0.4f;
+            volume = 0.4f;
         }
 
         if (bgm != null)
         {
-            bgm.volume = f;
+            bgm.volume = volume;
         }
     }
 
