@@ -28,8 +28,7 @@ public class ObjectRotation : MonoBehaviour
         for (int i = 0; i < roteobjs.Count; i++)
         {
             // 今の回転結果を0~7に置き換えて初期の値として設定している
-            int tmp = (rate - (int)roteobjs[i].LocalRotation.eulerAngles.z / (360 / rate)) % rate;
-            counts.Add(tmp);
+            counts.Add((rate - (int)roteobjs[i].LocalRotation.eulerAngles.z / (360 / rate)) % rate);
         }
     }
 
@@ -51,7 +50,6 @@ public class ObjectRotation : MonoBehaviour
         float interval = 0.1f;
         counts[index] = counts[index] >= rate - 1 ? 0 : counts[index] + 1;
 
-        float euler_z = roteobjs[index].LocalRotation.eulerAngles.z;
         Quaternion target = Quaternion.Euler(0, 0, (360 / rate) * -counts[index]);
 
         while (diff <= interval)
