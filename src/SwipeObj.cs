@@ -45,11 +45,6 @@ public class SwipeObj : MonoBehaviour {
 	}
 
 	Vector3 ScreenPoint(){
-		Vector3 p = Vector3.zero;
-		p.x = Input.mousePosition.x;
-		p.x = Input.mousePosition.y;
-		p.x = cache.position.z;
-
 		return new Vector3 (Input.mousePosition.x, Input.mousePosition.y,cache.position.z);
 	}
 
