@@ -156,6 +156,6 @@ public class Result : MonoBehaviour
 		AudioObject audio = AudioController.Play ("btn");
 		yield return new WaitForSeconds ((audio != null) ? audio.clipLength : 0.0f);
 		CameraFade.IsFadeLock = true;
-		yield return CameraFade.Trans(0.5f, scenename);
+		yield return CameraFade.Trans(Constans.FadeInterval, scenename);
     }
 }
